@@ -1,0 +1,9 @@
+namespace Jalnorel.UI.Framework.Web.Mvc.WebResourceLoader
+{
+    #region Base
+    /// <summary>
+    /// Stateless marker; its extension methods write into the current page context.
+    /// </summary>
+    public class WebResourceScriptBuilder { }
+    #endregion
+}
