@@ -1,6 +1,5 @@
 using JALNOREL.Common.Exceptions;
 using JALNOREL.Common.Runtime.Dependency;
-using JALNOREL.Common.Models.Language;
 using JALNOREL.Common.Models.ViewModels;
 using Jalnorel.UI.Framework.Models.Pages;
 using Jalnorel.UI.Framework.PluginArea;

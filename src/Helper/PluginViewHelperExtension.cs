@@ -1,7 +1,5 @@
 using Jalnorel.UI.Framework.PluginArea;
 using JALNOREL.Common.Runtime;
-using JALNOREL.Common.Runtime.Plugin;
-using JALNOREL.Common.Runtime.Plugin.Models.Tree;
 using System;
 using System.Web;
 using System.Web.Mvc;

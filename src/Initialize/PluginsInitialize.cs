@@ -3,7 +3,6 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 using System.Web.Compilation;
-using JALNOREL.Common.Constant;
 using JALNOREL.Common.Extension;
 using JALNOREL.Common.Helper;
 using JALNOREL.Common.Plugins;

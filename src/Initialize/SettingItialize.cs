@@ -82,8 +82,8 @@ namespace Jalnorel.UI.Framework.Initialize
                 if (SettingContext.Current.Cache.MemCached != null)
                 {
                     CacheManager.MemCachedServer = SettingContext.Current.Cache.MemCached.Server;
-                    CacheManager.MemcachedServerPort = SettingContext.Current.Cache.Memcached.Port;
-                    CacheManager.MemcachedPoolName = SettingContext.Current.Cache.Memcached.ApplicationName;
+                    CacheManager.MemcachedServerPort = SettingContext.Current.Cache.MemCached.Port;
+                    CacheManager.MemcachedPoolName = SettingContext.Current.Cache.MemCached.ApplicationName;
                 }
             }
             else

@@ -15,7 +15,7 @@ using System.Web.Security;
 using Jalnorel.UI.Framework.Common.Runtime;
 using Jalnorel.UI.Framework.Repository;
 using Jalnorel.UI.Framework.Services;
-using Page_Context = Jalnorel.UI.Framework.Filter.Page_Context;
+using Page_Context = Jalnorel.UI.Framework.Page_Context;
 
 namespace Jalnorel.UI.Framework.Initialize
 {

@@ -10,10 +10,9 @@ using JALNOREL.Common.Extension;
 using Jalnorel.UI.Framework.Controllers;
 using Jalnorel.UI.Framework.Extension;
 using Jalnorel.UI.Framework.Web.Mvc.Routing;
-using Page_Context = Jalnorel.UI.Framework.PageArea.Page_Context;
+using Page_Context = Jalnorel.UI.Framework.Page_Context;
 using JALNOREL.Common.Models.ViewModels;
 using JALNOREL.Common.Cache;
-using JALNOREL.Common.Utility;
 using JALNOREL.Common;
 
 using System.Web.Configuration;

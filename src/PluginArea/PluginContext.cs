@@ -64,12 +64,14 @@ namespace Jalnorel.UI.Framework.PluginArea
             get
             {
                 // Built anew on every read. A plugin with controller News and action List gets
-                // "plugins/{controller}/{action}" defaulting to "plugins/News/List".
+                // "plugins/{controller}/{action}" defaulting to "plugins/News/List". Its area is the
+                // plugin name, so its views are found under ~/Modules/Plugins/<PluginName>.
                 var routingElement = new RoutingElement
                 {
                     Url = PluginBaseUrl + "/{controller}/{action}",
                     DefaultRouteValue = new RouteValueDictionary { { "controller", PagePlugin.Controller }, { "action", PagePlugin.Action } },
                     RouteName = PluginInfo.PluginName,
+                    AreaName = PluginInfo.PluginName,
                     Namespace = PluginInfo.Namespace
                 };
                 return RouteRegister.CreateRouteCollection(routingElement);

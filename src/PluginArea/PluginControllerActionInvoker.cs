@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Threading;
 using JALNOREL.Common.Models.ViewModels;
 
-using Jalnorel.UI.Framework.PageArea;
 using JALNOREL.Common.Cache;
 using JALNOREL.Common.Extension;
 

@@ -3,7 +3,6 @@ using System.Collections.Specialized;
 using System.Text;
 using System.Web;
 using Jalnorel.UI.Framework.Collection;
-using JALNOREL.Common.Constant;
 using JALNOREL.Common.Extension;
 using JALNOREL.Common.Models.ViewModels;
 using Jalnorel.UI.Framework.Services;

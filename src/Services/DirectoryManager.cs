@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using JALNOREL.Common.Constant;
 using JALNOREL.Common.Exceptions;
 using JALNOREL.Common.Helper;
 using JALNOREL.Common.Resources;
-using JALNOREL.Security;
 
 namespace Jalnorel.UI.Framework.Services
 {

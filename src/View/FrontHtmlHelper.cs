@@ -7,7 +7,6 @@ using System.Web.Mvc.Html;
 using Jalnorel.UI.Framework.Helper;
 using Jalnorel.UI.Framework.PluginArea;
 using JALNOREL.Common.Models.ViewModels;
-using JALNOREL.Common.Util;
 
 namespace Jalnorel.UI.Framework.View
 {

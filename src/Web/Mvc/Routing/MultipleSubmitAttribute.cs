@@ -1,6 +1,5 @@
 using System.Reflection;
 using System.Web.Mvc;
-using JALNOREL.Common.Helpers;
 
 namespace Jalnorel.UI.Framework.Web.Mvc.Routing
 {

@@ -21,6 +21,11 @@ namespace Jalnorel.UI.Framework.Web.Mvc.Routing
             RouteData = RouteTable.Routes.GetRouteData(httpContext);
         }
 
+        public RouteInfo(Uri uri, string applicationPath)
+        {
+            RouteData = RouteTable.Routes.GetRouteData(new InternalHttpContext(uri, applicationPath));
+        }
+
         #endregion Constructors
 
         #region Properties
@@ -63,6 +68,7 @@ namespace Jalnorel.UI.Framework.Web.Mvc.Routing
             #region Fields
             private readonly string _appRelativePath;
             private readonly string _pathInfo;
+            private readonly Uri _url;
 
             #endregion Fields
 
@@ -74,6 +80,7 @@ namespace Jalnorel.UI.Framework.Web.Mvc.Routing
             {
                 // The query string is served as PathInfo.
                 _pathInfo = uri.Query;
+                _url = uri;
                 
                 // Example: applicationPath "/app" and path "/APP/news" give "/news", since case is
                 // ignored; otherwise the full path is kept.
@@ -97,6 +104,8 @@ namespace Jalnorel.UI.Framework.Web.Mvc.Routing
             public override string AppRelativeCurrentExecutionFilePath => "~" + _appRelativePath;
 
             public override string PathInfo => _pathInfo;
+
+            public override Uri Url => _url;
 
             #endregion Properties
         }

@@ -1,0 +1,1 @@
+<%@ Application Inherits="Example.Host.Global" Language="C#" %>

@@ -1,0 +1,10 @@
+namespace Jalnorel.UI.Framework.Common.Runtime
+{
+    /// <summary>
+    /// The physical root folder of the CMS site.
+    /// </summary>
+    public interface IBaseDir
+    {
+        string CmsPhysicalPath { get; }
+    }
+}

@@ -1,0 +1,126 @@
+// Stand-in for the maker's JALNOREL.Common library, written from how src calls it.
+using System;
+using System.Collections.Concurrent;
+using System.Web;
+using JALNOREL.Common.Models.ViewModels;
+
+namespace JALNOREL.Common.Cache
+{
+    /// <summary>
+    /// Data cache. ContextCache keeps entries in HttpContext.Items for one request; every other
+    /// option (and ContextCache outside a request) keeps them in process memory.
+    /// </summary>
+    public class CacheManager
+    {
+        private const string ContextKeyPrefix = "__JALNOREL.Cache:";
+        private static readonly CacheManager Instance = new CacheManager();
+        private static readonly ConcurrentDictionary<string, object> MemoryStore = new ConcurrentDictionary<string, object>();
+
+        static CacheManager()
+        {
+            DataCacheOption = CacheType.MemoryCache;
+        }
+
+        private CacheManager()
+        {
+        }
+
+        public static CacheType? DataCacheOption { get; set; }
+
+        public static string MemCachedServer { get; set; }
+
+        public static int MemcachedServerPort { get; set; }
+
+        public static string MemcachedPoolName { get; set; }
+
+        /// <summary>
+        /// Configured duration; SetPersistent entries do not expire by it.
+        /// </summary>
+        public static int? DataCacheDuration { get; set; }
+
+        public static CacheManager GetInstance()
+        {
+            return Instance;
+        }
+
+        /// <summary>
+        /// Null for a missing key, for an entry of another type, or for an expired entry (a
+        /// PagePluginCache whose ExpireTime has passed).
+        /// </summary>
+        public T Get<T>(string key) where T : class
+        {
+            var value = GetWithoutSesionControl<T>(key);
+            if (value != null && IsExpired(value))
+            {
+                return null;
+            }
+            return value;
+        }
+
+        /// <summary>
+        /// The stored entry even when it has expired; null for a missing key.
+        /// </summary>
+        public T GetWithoutSesionControl<T>(string key) where T : class
+        {
+            if (key == null)
+            {
+                return null;
+            }
+            object value;
+            var httpContext = UseContext ? HttpContext.Current : null;
+            if (httpContext != null)
+            {
+                value = httpContext.Items[ContextKeyPrefix + key];
+            }
+            else if (!MemoryStore.TryGetValue(key, out value))
+            {
+                value = null;
+            }
+            return value as T;
+        }
+
+        /// <summary>
+        /// Stores the entry under key without an expiry of its own, replacing what was there.
+        /// A null value removes the key.
+        /// </summary>
+        public void SetPersistent(string key, object value)
+        {
+            if (key == null)
+            {
+                throw new ArgumentNullException("key");
+            }
+            var httpContext = UseContext ? HttpContext.Current : null;
+            if (httpContext != null)
+            {
+                if (value == null)
+                {
+                    httpContext.Items.Remove(ContextKeyPrefix + key);
+                }
+                else
+                {
+                    httpContext.Items[ContextKeyPrefix + key] = value;
+                }
+            }
+            else if (value == null)
+            {
+                object removed;
+                MemoryStore.TryRemove(key, out removed);
+            }
+            else
+            {
+                MemoryStore[key] = value;
+            }
+        }
+
+        private static bool UseContext
+        {
+            get { return DataCacheOption == CacheType.ContextCache; }
+        }
+
+        private static bool IsExpired(object value)
+        {
+            var pagePluginCache = value as PagePluginCache;
+            return pagePluginCache != null && pagePluginCache.ExpireTime < DateTime.Now;
+        }
+    }
+}
