@@ -22,7 +22,8 @@ setsid nginx -c "$run/nginx.conf" > "$run/nginx.log" 2>&1 < /dev/null &
 
 # The first request starts the application and compiles its views with mcs: it takes a while.
 for _ in $(seq 1 90); do
-    if curl -s -o /dev/null -m 60 "http://127.0.0.1:$PORT/"; then
+    code=$(curl -s -o /dev/null -m 120 -w '%{http_code}' "http://127.0.0.1:$PORT/" || true)
+    if [ "$code" != "000" ] && [ "$code" != "502" ] && [ "$code" != "504" ]; then
         echo "Example site: http://127.0.0.1:$PORT/"
         exit 0
     fi

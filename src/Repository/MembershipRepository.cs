@@ -6,7 +6,6 @@ using JALNOREL.Common.Constans;
 using System.Web.Security;
 using JALNOREL.Common.Models.DbModels;
 
-using JALNOREL.Common.Models.Query;
 using System.Text.RegularExpressions;
 using JALNOREL.Common.Models.ViewModels;
 using JALNOREL.Common.Result;
@@ -243,6 +242,23 @@ namespace Jalnorel.UI.Framework.Repository
                 jsonObject.Columns.Add(new Column("title", "title", title));
             }
 
+
+            MDataSourceResult dataResult = this.Execution(jsonObject);
+
+            return dataResult.ToOperationResult();
+        }
+
+        public OperationResult Update(List<KeyValue> formValues, Guid contentId)
+        {
+            JSonObject jsonObject = new JSonObject();
+            jsonObject.Lists.Add(new JALNOREL.Common.Models.ViewModels.List("Membership"));
+
+            jsonObject.Action = ActionType.Update;
+            foreach (var item in formValues)
+            {
+                jsonObject.Columns.Add(new Column(item.Key, item.Key, item.Value));
+            }
+            jsonObject.Filters.Add(new Filter("ContentId", Operator.Equal, contentId));
 
             MDataSourceResult dataResult = this.Execution(jsonObject);
 

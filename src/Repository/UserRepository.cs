@@ -3,6 +3,7 @@ using JALNOREL.Common.Models.DbModels;
 using System;
 using System.Linq;
 using System.Web;
+using System.Web.Security;
 using System.Linq.Expressions;
 using Jalnorel.Sdk;
 
@@ -29,6 +30,26 @@ namespace Jalnorel.UI.Framework.Repository
                 .Column("CreatedBy")
                 .Column("UpdatedBy")
                 .Where("Slug", userName);
+            var user = query.FirstOrDefault<User>();
+            return user;
+        }
+
+        public User SelectUser(string userName, string password)
+        {
+            // Same projection as SelectUserByUserName; the password is compared as its md5 hash.
+            string hashPassword = FormsAuthentication.HashPasswordForStoringInConfigFile(password, "md5");
+            var query = GetQuery()
+                .Column("ContentId", "Id")
+                .Column("Title")
+                .Column("Slug")
+                .Column("Password")
+                .Column("Email")
+                .Column("IsActive")
+                .Column("IsLDAPUser")
+                .Column("CreatedBy")
+                .Column("UpdatedBy")
+                .Where("Slug", userName)
+                .Where("Password", hashPassword);
             var user = query.FirstOrDefault<User>();
             return user;
         }
@@ -63,7 +84,7 @@ namespace Jalnorel.UI.Framework.Repository
             if (result.ResultCode == JALNOREL.Common.Result.ResultCode.Ok)
             {
                 var resultId = result.OutParameters.InsertedId();
-                var r = TalnovioObject.Query("UserHistory"
+                var r = TalnovioObject.Query("User"
                     ).Column("ContentId", "Id")
                     .Column("Title")
                     .Column("Slug")

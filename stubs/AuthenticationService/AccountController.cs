@@ -3,6 +3,7 @@
 using System.Net;
 using System.Web;
 using System.Web.Http;
+using System.Web.Mvc;
 using System.Web.Security;
 using JALNOREL.Common.Models.ViewModels;
 using Jalnorel.UI.Framework.Repository;
@@ -11,10 +12,10 @@ namespace Jalnorel.AuthenticationService.Controllers
 {
     public class AccountController : ApiController
     {
-        [HttpPost]
+        [System.Web.Http.HttpPost]
         public IHttpActionResult Login(LoginModel model)
         {
-            var userRepository = System.Web.Mvc.DependencyResolver.Current.GetService<IUserRepository>();
+            var userRepository = DependencyResolver.Current.GetService<IUserRepository>();
             var user = model == null ? null : userRepository.SelectUser(model.UserName, model.Password);
             if (user == null)
             {

@@ -211,11 +211,11 @@ namespace Autofac.Integration.Mvc
             }
             var controllerTypes = (controllerAssemblies ?? new Assembly[0])
                 .SelectMany(GetLoadableTypes)
-                .Where(t => typeof(IController).IsAssignableFrom(t)
+                .Where(t => t.Name.EndsWith("Controller", StringComparison.Ordinal)
                             && t.IsClass
                             && !t.IsAbstract
                             && !t.IsGenericTypeDefinition
-                            && t.Name.EndsWith("Controller", StringComparison.Ordinal))
+                            && typeof(IController).IsAssignableFrom(t))
                 .Distinct()
                 .ToArray();
             return builder.RegisterTypes(controllerTypes).InstancePerDependency();
