@@ -6,7 +6,7 @@ set -euo pipefail
 here=$(cd "$(dirname "$0")" && pwd)
 PORT=${PORT:-8080}
 FASTCGI_PORT=${FASTCGI_PORT:-9000}
-run=$here/run
+run=$here/run/$PORT
 site=$here/site
 
 dotnet build "$here/Example.Host/Example.Host.csproj" -nologo -v q

@@ -100,6 +100,11 @@ namespace Jalnorel.Sdk
             {
                 row["CreateDate"] = DateTime.Now;
             }
+            // Like the data server, a row with a title and no slug gets one made from its title.
+            if (HasValue(row, "Title") && !HasValue(row, "Slug"))
+            {
+                row["Slug"] = ToInvariantString(row["Title"]).Trim().ToLowerInvariant().Replace(' ', '-');
+            }
             rows.Add(row);
             return row;
         }
