@@ -1,18 +1,16 @@
 // Stand-in for the maker's JALNOREL.Common library, written from how src calls it.
 using System;
 using System.Collections.Concurrent;
-using System.Web;
 using JALNOREL.Common.Models.ViewModels;
 
 namespace JALNOREL.Common.Cache
 {
     /// <summary>
-    /// Data cache. ContextCache keeps entries in HttpContext.Items for one request; every other
-    /// option (and ContextCache outside a request) keeps them in process memory.
+    /// Data cache. The persistent entries that src reads and writes live in process memory, so
+    /// they outlast the request whatever DataCacheOption says.
     /// </summary>
     public class CacheManager
     {
-        private const string ContextKeyPrefix = "__JALNOREL.Cache:";
         private static readonly CacheManager Instance = new CacheManager();
         private static readonly ConcurrentDictionary<string, object> MemoryStore = new ConcurrentDictionary<string, object>();
 
@@ -67,15 +65,7 @@ namespace JALNOREL.Common.Cache
                 return null;
             }
             object value;
-            var httpContext = UseContext ? HttpContext.Current : null;
-            if (httpContext != null)
-            {
-                value = httpContext.Items[ContextKeyPrefix + key];
-            }
-            else if (!MemoryStore.TryGetValue(key, out value))
-            {
-                value = null;
-            }
+            MemoryStore.TryGetValue(key, out value);
             return value as T;
         }
 
@@ -89,19 +79,7 @@ namespace JALNOREL.Common.Cache
             {
                 throw new ArgumentNullException("key");
             }
-            var httpContext = UseContext ? HttpContext.Current : null;
-            if (httpContext != null)
-            {
-                if (value == null)
-                {
-                    httpContext.Items.Remove(ContextKeyPrefix + key);
-                }
-                else
-                {
-                    httpContext.Items[ContextKeyPrefix + key] = value;
-                }
-            }
-            else if (value == null)
+            if (value == null)
             {
                 object removed;
                 MemoryStore.TryRemove(key, out removed);
@@ -110,11 +88,6 @@ namespace JALNOREL.Common.Cache
             {
                 MemoryStore[key] = value;
             }
-        }
-
-        private static bool UseContext
-        {
-            get { return DataCacheOption == CacheType.ContextCache; }
         }
 
         private static bool IsExpired(object value)

@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+using JALNOREL.Common;
+using JALNOREL.Common.Cache;
+using JALNOREL.Common.Models.DbModels;
+using JALNOREL.Common.Plugins;
+using Jalnorel.Sdk;
+using Jalnorel.UI.Framework.Initialize;
+using Jalnorel.UI.Framework.Repository;
+using Jalnorel.UI.Framework.Services;
+using Xunit;
+
+namespace Jalnorel.UI.Framework.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void SettingsStepSetsLanguageCreatesTheGuestOnceAndAppliesCacheSettings()
+        {
+            HttpContext.Current = new HttpContext(new HttpRequest("", "http://site-a.test/", ""), new HttpResponse(new StringWriter()));
+            DependencyResolver.SetResolver(t => t == typeof(IUserRepository) ? new UserRepository() : null, t => new object[0]);
+
+            SettingContext.Current.Cache.CacheType = null;
+            for (var start = 0; start < 2; start++)
+            {
+                SettingItialize.Initialize();
+                ApplicationInitialization.Execute();
+            }
+
+            Assert.Single(TalnovioObject.Query("User").Column("Slug").Where("Slug", "guest").ToList<User>());
+            Assert.Equal(new UserRepository().SelectUserByUserName("guest").Id, SettingContext.Current.GuestUserId);
+            Assert.Equal(new Guid("5d0e8f59-2d3a-4c41-9a57-0c1b0f0a1001"), SettingContext.Current.DefaultSiteLanguageId);
+            Assert.Equal(CacheType.ContextCache, CacheManager.DataCacheOption);
+            Assert.Equal(60, CacheManager.DataCacheDuration);
+            Assert.Same(SettingContext.Current, HttpContext.Current.Application["Settings"]);
+        }
+
+        [Fact]
+        public void PluginDllsAreCopiedToTheBinFolderAndTheRegistryListsFoldersWithPluginJson()
+        {
+            var plugins = PluginPath.BaseDirectory;
+            Directory.CreateDirectory(Path.Combine(plugins, "Alpha", "lib"));
+            File.WriteAllText(Path.Combine(plugins, "Alpha", "plugin.json"), "{ \"PluginName\": \"Alpha\", \"Namespace\": \"Alpha.Controllers\" }");
+            File.Copy(typeof(StartTests).Assembly.Location, Path.Combine(plugins, "Alpha", "lib", "Alpha.dll"), true);
+            Directory.CreateDirectory(Path.Combine(plugins, "NoInfo"));
+            Directory.CreateDirectory(Path.Combine(plugins, "Temp"));
+            File.WriteAllText(Path.Combine(plugins, "Temp", "plugin.json"), "{ \"PluginName\": \"Temp\" }");
+
+            PluginsInitialize.InitializePlugins();
+
+            Assert.True(File.Exists(Path.Combine(plugins, "bin", "Alpha", "Alpha.dll")));
+            Assert.Equal(new[] { "Alpha" }, new PluginService().SelectAll().Select(i => i.PluginName));
+        }
+    }
+}
