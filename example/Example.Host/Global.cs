@@ -1,6 +1,5 @@
 using System.Web;
 using System.Web.Routing;
-using System.Web.SessionState;
 using Jalnorel.UI.Framework.Initialize;
 using Jalnorel.UI.Framework.Web.Mvc.Routing;
 
@@ -14,6 +13,7 @@ namespace Example.Host
         protected void Application_Start()
         {
             FrameworkStart.Start();
+            ((Route)RouteTable.Routes["DefaultApi"]).RouteHandler = new SessionControllerRouteHandler();
 
             RouteRegister.Register(new RoutingElement
             {
@@ -24,17 +24,9 @@ namespace Example.Host
                 AreaName = "Sample",
                 RouteHandler = new PluginRouteHandler()
             });
-        }
 
-        /// <summary>
-        /// Web API gives no session unless asked: the sign-in service needs it.
-        /// </summary>
-        protected void Application_PostAuthorizeRequest()
-        {
-            if (Request.AppRelativeCurrentExecutionFilePath.StartsWith("~/Auth/", System.StringComparison.OrdinalIgnoreCase))
-            {
-                HttpContext.Current.SetSessionStateBehavior(SessionStateBehavior.Required);
-            }
+            // Three segments, so the NotFound route "{controller}/{action}" does not take the URL first.
+            RouteRegister.RegisterHandler<PingHandler>("example/handler/ping");
         }
     }
 }
