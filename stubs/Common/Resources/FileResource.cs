@@ -1,17 +1,14 @@
 // Stand-in for the maker's JALNOREL.Common library, written from how src calls it.
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 
 namespace JALNOREL.Common.Resources
 {
     /// <summary>
-    /// A file below the application root: root + RelativePaths + Name.
+    /// A file below the application root: root + RelativePaths + Name, with the path rules of a
+    /// folder.
     /// </summary>
-    public abstract class FileResource
+    public abstract class FileResource : DirectoryResource
     {
-        private IEnumerable<string> _relativePaths = new string[0];
-
         protected FileResource()
         {
         }
@@ -32,51 +29,9 @@ namespace JALNOREL.Common.Resources
             }
         }
 
-        public string Name { get; set; }
-
-        /// <summary>
-        /// The folder names from the application root to the folder of the file.
-        /// </summary>
-        public virtual IEnumerable<string> RelativePaths
-        {
-            get { return _relativePaths; }
-        }
-
-        public virtual string BasePhysicalPath
-        {
-            get { return ResourcePath.CombinePhysical(ApplicationRoot.PhysicalPath, RelativePaths); }
-        }
-
-        public virtual string BaseVirtualPath
-        {
-            get { return ResourcePath.CombineVirtual("~/", RelativePaths); }
-        }
-
-        public virtual string PhysicalPath
-        {
-            get { return ResourcePath.CombinePhysical(BasePhysicalPath, new[] { Name }); }
-        }
-
-        public virtual string VirtualPath
-        {
-            get { return ResourcePath.CombineVirtual(BaseVirtualPath, new[] { Name }); }
-        }
-
-        public virtual bool Exists()
+        public override bool Exists()
         {
             return File.Exists(PhysicalPath);
-        }
-
-        /// <summary>
-        /// Strips the last name (the file's own), sets Name to it and returns the rest, which
-        /// also become RelativePaths.
-        /// </summary>
-        public virtual IEnumerable<string> ParseObject(IEnumerable<string> relativePaths)
-        {
-            var paths = relativePaths.ToList();
-            Name = paths.Last();
-            _relativePaths = paths.Take(paths.Count - 1).ToArray();
-            return _relativePaths;
         }
     }
 }
