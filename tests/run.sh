@@ -9,6 +9,5 @@ dotnet build "$top/tests/Jalnorel.UI.Framework.Tests/Jalnorel.UI.Framework.Tests
 trap 'bash "$top/example/stop.sh"' EXIT
 bash "$top/example/start.sh"
 
-packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
-SITE_URL="http://127.0.0.1:$PORT" mono "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
-    "$top/tests/Jalnorel.UI.Framework.Tests/bin/Debug/net48/Jalnorel.UI.Framework.Tests.dll" -parallel none
+cd "$top/tests/Jalnorel.UI.Framework.Tests/bin/Debug/net48"
+SITE_URL="http://127.0.0.1:$PORT" timeout 1200 mono xunit.console.exe Jalnorel.UI.Framework.Tests.dll -noappdomain -parallel none
