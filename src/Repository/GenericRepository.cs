@@ -82,7 +82,8 @@ namespace Jalnorel.UI.Framework.Repository
 
             foreach (var item in propertyChanged.Modified)
             {
-                // Id and ContentId find the row; one left unset (by-Id or by-ContentId update) is not written over it.
+                // Id and ContentId find the row; one left unset (an update by Id or by ContentId)
+                // is not written over it.
                 if (item.Key == "Id" || item.Key == "ContentId") continue;
                 if (item.Key == "CreatedBy" || item.Key == "UpdatedBy" || item.Key == "User")
                 {
