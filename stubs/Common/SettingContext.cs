@@ -40,7 +40,7 @@ namespace JALNOREL.Common
             }
         }
 
-        public static string SettingsFilePath
+        private static string SettingsFilePath
         {
             get { return Path.Combine(ApplicationRoot.PhysicalPath, "App_Data", "settings.json"); }
         }

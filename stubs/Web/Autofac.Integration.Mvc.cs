@@ -36,19 +36,6 @@ namespace Autofac.Integration.Mvc
         }
 
         /// <summary>
-        /// The resolver MVC is using, when it is this one; otherwise null.
-        /// </summary>
-        public static AutofacDependencyResolver Current
-        {
-            get { return DependencyResolver.Current as AutofacDependencyResolver; }
-        }
-
-        public ILifetimeScope ApplicationContainer
-        {
-            get { return _container; }
-        }
-
-        /// <summary>
         /// The scope of the current request, begun on first use; the container when there is no
         /// request.
         /// </summary>
@@ -66,10 +53,6 @@ namespace Autofac.Integration.Mvc
                 {
                     scope = _container.BeginLifetimeScope(MatchingScopeLifetimeTags.RequestLifetimeScopeTag);
                     httpContext.Items[RequestScopeKey] = scope;
-                    if (!RequestLifetimeHttpModule.IsInitialized)
-                    {
-                        DisposeAtEndOfRequest(httpContext);
-                    }
                 }
                 return scope;
             }
@@ -109,34 +92,6 @@ namespace Autofac.Integration.Mvc
                 scope.Dispose();
             }
         }
-
-        /// <summary>
-        /// Used when RequestLifetimeHttpModule was not registered: a one-time EndRequest handler
-        /// on the application instance. Hosts that refuse late handlers leave the scope to the
-        /// garbage collector.
-        /// </summary>
-        private static void DisposeAtEndOfRequest(HttpContext httpContext)
-        {
-            var application = httpContext.ApplicationInstance;
-            if (application == null)
-            {
-                return;
-            }
-            EventHandler handler = null;
-            handler = (sender, e) =>
-            {
-                var app = (HttpApplication)sender;
-                app.EndRequest -= handler;
-                DisposeRequestScope(app.Context);
-            };
-            try
-            {
-                application.EndRequest += handler;
-            }
-            catch (InvalidOperationException)
-            {
-            }
-        }
     }
 
     /// <summary>
@@ -144,8 +99,6 @@ namespace Autofac.Integration.Mvc
     /// </summary>
     public class RequestLifetimeHttpModule : IHttpModule
     {
-        internal static volatile bool IsInitialized;
-
         public void Init(HttpApplication context)
         {
             if (context == null)
@@ -153,7 +106,6 @@ namespace Autofac.Integration.Mvc
                 throw new ArgumentNullException("context");
             }
             context.EndRequest += OnEndRequest;
-            IsInitialized = true;
         }
 
         public void Dispose()
@@ -170,29 +122,11 @@ namespace Autofac.Integration.Mvc
         }
     }
 
-    /// <summary>
-    /// Registers RequestLifetimeHttpModule before the application starts.
-    /// </summary>
     public static class PreApplicationStartCode
     {
-        private static bool _started;
-
         public static void Start()
         {
-            if (_started)
-            {
-                return;
-            }
-            _started = true;
-            try
-            {
-                DynamicModuleUtility.RegisterModule(typeof(RequestLifetimeHttpModule));
-            }
-            catch (Exception)
-            {
-                // Without the module the resolver hooks EndRequest itself (see
-                // AutofacDependencyResolver.RequestLifetimeScope); the start must not fail here.
-            }
+            DynamicModuleUtility.RegisterModule(typeof(RequestLifetimeHttpModule));
         }
     }
 

@@ -3,48 +3,21 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Hosting;
 
 namespace System.Web.Optimization
 {
     /// <summary>
-    /// Changes the content of an included file before it is bundled.
+    /// A transform of an included file's content. Bundles here render one tag per file and read no
+    /// content, so no member is needed.
     /// </summary>
     public interface IItemTransform
     {
-        string Process(string includedVirtualPath, string input);
     }
 
-    /// <summary>
-    /// Rewrites relative url(...) references in a CSS file to absolute ones, based on the folder
-    /// of the file, so they still resolve when the CSS is served from another path.
-    /// </summary>
     public class CssRewriteUrlTransform : IItemTransform
     {
-        private static readonly Regex UrlPattern = new Regex(@"url\(\s*(['""]?)(?<url>[^'""\)]+)\1\s*\)", RegexOptions.IgnoreCase);
-
-        public string Process(string includedVirtualPath, string input)
-        {
-            if (string.IsNullOrEmpty(input) || string.IsNullOrEmpty(includedVirtualPath))
-            {
-                return input;
-            }
-            var slash = includedVirtualPath.LastIndexOf('/');
-            var folder = slash >= 0 ? includedVirtualPath.Substring(0, slash + 1) : "~/";
-            return UrlPattern.Replace(input, match =>
-            {
-                var url = match.Groups["url"].Value.Trim();
-                if (url.StartsWith("/") || url.StartsWith("data:", StringComparison.OrdinalIgnoreCase)
-                    || url.StartsWith("#") || url.Contains("://"))
-                {
-                    return match.Value;
-                }
-                var absolute = BundleUrl.Resolve(folder + url);
-                return "url(" + absolute + ")";
-            });
-        }
     }
 
     /// <summary>

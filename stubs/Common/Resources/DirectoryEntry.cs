@@ -24,14 +24,11 @@ namespace JALNOREL.Common.Resources
                 throw new ArgumentException("The relative path is empty.", "relativePath");
             }
             Parent = parent;
-            RelativePath = relativePath;
             Name = segments[segments.Length - 1];
             _folders = segments.Take(segments.Length - 1).ToArray();
         }
 
         public DirectoryResource Parent { get; private set; }
-
-        public string RelativePath { get; private set; }
 
         public DateTime LastUpdateDate { get; set; }
 
