@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web.Mvc;
+using JALNOREL.Common;
 using JALNOREL.Common.Extension;
 using JALNOREL.Common.Models.DbModels;
 using JALNOREL.Common.Runtime;
@@ -43,13 +44,15 @@ namespace Jalnorel.UI.Framework.Initialize
 						var roleRepository = DependencyResolver.Current.GetService<IRoleRepository>();
 						var roleObj = roleRepository.SelectRole(role);
 
-						// A role missing, or found with an empty Id, is inserted once as active;
+						// A role missing, or found with an empty Id, is inserted once as active, in the
+						// default site language that the settings step set;
 						// existing roles stay unchanged.
 						if (roleObj == null || roleObj.Id == Guid.Empty)
 						{
 							roleObj = new Role { Title = role };
 							roleObj.IsActive = true;
 							roleObj.Slug = role;
+							roleObj.SiteLanguageId = SettingContext.Current.DefaultSiteLanguageId;
 
 							roleRepository.Insert(roleObj);
 						}

@@ -54,7 +54,7 @@ namespace Jalnorel.UI.Framework.Services
 
         /// <summary>
         /// Needs a signed-in session account; without one, account.User throws. Each Menu wrapper
-        /// is new, but its Items are the registered lists.
+        /// and its Items are new.
         /// </summary>
         public static IDictionary<string, Menu> GetAuthenticatedMenu()
         {
@@ -65,7 +65,7 @@ namespace Jalnorel.UI.Framework.Services
             var menus = new Dictionary<string, Menu>();
             foreach (var item in Menus)
             {
-                // Visibility is written onto the shared registered items in place.
+                // Visibility is judged on copies, so the registered items stay as plugin.json gave them.
                 var menu = RevisedMenuForVisibility(item.Value.Items, roles);
                 menus.Add(item.Key, new Menu { Title = item.Value.Title, Items = menu, Icon = item.Value.Icon });
             }
@@ -75,16 +75,19 @@ namespace Jalnorel.UI.Framework.Services
 
         private static List<Item> RevisedMenuForVisibility(List<Item> items, List<Role> roles)
         {
-            foreach (var item in items)
+            return items.Select(item => new Item
             {
-                // Only items still visible are checked again. With no role the item stays visible;
+                Title = item.Title,
+                Icon = item.Icon,
+                Controller = item.Controller,
+                Action = item.Action,
+                Role = item.Role,
+                RouteValues = item.RouteValues,
+                // An item hidden in plugin.json stays hidden. With no role the item stays visible;
                 // otherwise one of the user's role slugs must equal it, ignoring case.
-                if (item.Visible)
-                    item.Visible = item.Role.IsNull() ? true : roles.Any(i => string.Equals(i.Slug, item.Role, System.StringComparison.OrdinalIgnoreCase));
-                if (item.Items != null)
-                    RevisedMenuForVisibility(item.Items, roles);
-            }
-            return items;
+                Visible = item.Visible && (item.Role.IsNull() || roles.Any(i => string.Equals(i.Slug, item.Role, System.StringComparison.OrdinalIgnoreCase))),
+                Items = item.Items == null ? null : RevisedMenuForVisibility(item.Items, roles)
+            }).ToList();
         }
 
         private static List<Item> RevisedMenuForArea(List<Item> items, string area)

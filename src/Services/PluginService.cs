@@ -201,7 +201,7 @@ namespace Jalnorel.UI.Framework.Services
         public static void Save(PluginViewModel moduleInfo)
         {
             PluginItemPath pluginInfoPath = GetPluginInfoPath(moduleInfo.PluginName);
-            XmlSerializationHelper.Serialize(moduleInfo, pluginInfoPath.PhysicalPath);
+            File.WriteAllText(pluginInfoPath.PhysicalPath, Newtonsoft.Json.JsonConvert.SerializeObject(moduleInfo));
         }
 
         private static PluginItemPath GetPluginInfoPath(string pluginName)

@@ -16,7 +16,7 @@ namespace Jalnorel.AuthenticationService.Controllers
         public IHttpActionResult Login(LoginModel model)
         {
             var userRepository = DependencyResolver.Current.GetService<IUserRepository>();
-            var user = model == null ? null : userRepository.SelectUser(model.UserName, model.Password);
+            var user = model == null || string.IsNullOrEmpty(model.Password) ? null : userRepository.SelectUser(model.UserName, model.Password);
             if (user == null)
             {
                 return StatusCode(HttpStatusCode.Unauthorized);

@@ -15,12 +15,31 @@ namespace Jalnorel.UI.Framework.Tests
     {
         private readonly Site _site = new Site();
 
-        private HttpResponseMessage SignIn(string password)
+        private HttpResponseMessage SignIn(string password, Site site = null, string userName = "admin")
         {
-            return _site.Send(HttpMethod.Post, "/Auth/Account/Login", content: new FormUrlEncodedContent(new Dictionary<string, string>
+            return (site ?? _site).Send(HttpMethod.Post, "/Auth/Account/Login", content: new FormUrlEncodedContent(new Dictionary<string, string>
             {
-                { "UserName", "admin" }, { "Password", password }
+                { "UserName", userName }, { "Password", password }
             }));
+        }
+
+        private string DataSource(string json)
+        {
+            return _site.Send(HttpMethod.Post, "/DataSource/DataSource", content: new StringContent(json, System.Text.Encoding.UTF8, "application/json"))
+                .Content.ReadAsStringAsync().Result;
+        }
+
+        /// <summary>
+        /// Links the example's "editor" user to the "editor" role that the start inserted, and signs it in.
+        /// </summary>
+        private Site SignInLinkedEditor()
+        {
+            var role = DataSource("{\"Action\":0,\"Lists\":[{\"Name\":\"Role\"}],\"Filters\":[{\"Name\":\"Slug\",\"Value\":\"editor\"}]}");
+            var roleId = Regex.Match(role, "\"ContentId\":\"([^\"]+)\"").Groups[1].Value;
+            DataSource("{\"Action\":1,\"Lists\":[{\"Name\":\"UserRole\"}],\"Columns\":[{\"Name\":\"UserId\",\"Value\":\"b0000000-0000-4000-8000-000000000002\"},{\"Name\":\"RoleId\",\"Value\":\"" + roleId + "\"}]}");
+            var editor = new Site();
+            Assert.Equal(HttpStatusCode.OK, SignIn("editor123", editor, "editor").StatusCode);
+            return editor;
         }
 
         private static string CacheComment(string html)
@@ -32,6 +51,7 @@ namespace Jalnorel.UI.Framework.Tests
         public void SignInSetsTheAccountAndRefusesAWrongPassword()
         {
             Assert.Equal(HttpStatusCode.Unauthorized, SignIn("wrong").StatusCode);
+            Assert.Equal(HttpStatusCode.Unauthorized, SignIn("").StatusCode);
             Assert.DoesNotContain("<span class=\"user\">admin</span>", _site.Get("/about"));
 
             Assert.Equal(HttpStatusCode.OK, SignIn("admin123").StatusCode);
@@ -71,11 +91,35 @@ namespace Jalnorel.UI.Framework.Tests
         }
 
         [Fact]
+        public void EachUserSeesTheMenuItemsOfTheirOwnRolesInEitherOrder()
+        {
+            var editor = SignInLinkedEditor();
+            SignIn("admin123");
+            for (var round = 0; round < 2; round++)
+            {
+                var editorPage = editor.Get("/about");
+                Assert.Contains(">Editor desk</a>", editorPage);
+                Assert.DoesNotContain(">Dashboard</a>", editorPage);
+
+                var adminPage = _site.Get("/about");
+                Assert.Contains(">Dashboard</a>", adminPage);
+                Assert.DoesNotContain(">Editor desk</a>", adminPage);
+            }
+        }
+
+        [Fact]
+        public void ARoleThatTheStartInsertedGrantsItsActionToAUserLinkedToIt()
+        {
+            var editor = SignInLinkedEditor();
+            var response = editor.Send(HttpMethod.Get, "/standalone/Sample/Editor");
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.Equal("Editor desk", response.Content.ReadAsStringAsync().Result);
+        }
+
+        [Fact]
         public void RolesOfAuthorizationAttributesExistOnceAndGuardTheirActions()
         {
-            var roles = _site.Send(HttpMethod.Post, "/DataSource/DataSource", content: new StringContent(
-                "{\"Action\":0,\"Lists\":[{\"Name\":\"Role\"}],\"Filters\":[],\"Columns\":[]}", System.Text.Encoding.UTF8, "application/json"))
-                .Content.ReadAsStringAsync().Result;
+            var roles = DataSource("{\"Action\":0,\"Lists\":[{\"Name\":\"Role\"}],\"Filters\":[],\"Columns\":[]}");
             Assert.Single(Regex.Matches(roles, "\"Slug\":\"editor\""));
             Assert.Single(Regex.Matches(roles, "\"Slug\":\"admin\""));
 

@@ -39,6 +39,52 @@ namespace Jalnorel.UI.Framework.Tests
         }
 
         [Fact]
+        public void CacheSettingsKeepEntriesForTheRequestOrForTheDuration()
+        {
+            HttpContext.Current = new HttpContext(new HttpRequest("", "http://site-a.test/", ""), new HttpResponse(new StringWriter()));
+            DependencyResolver.SetResolver(t => t == typeof(IUserRepository) ? new UserRepository() : null, t => new object[0]);
+            var cache = SettingContext.Current.Cache;
+            try
+            {
+                cache.CacheType = null;
+                SettingItialize.Initialize();
+                ApplicationInitialization.Execute();
+                CacheManager.GetInstance().SetPersistent("request", "kept");
+                Assert.Equal("kept", CacheManager.GetInstance().Get<string>("request"));
+                HttpContext.Current = new HttpContext(new HttpRequest("", "http://site-a.test/", ""), new HttpResponse(new StringWriter()));
+                Assert.Null(CacheManager.GetInstance().Get<string>("request"));
+
+                cache.CacheType = CacheType.MemoryCache;
+                cache.Duration = 1;
+                SettingItialize.Initialize();
+                ApplicationInitialization.Execute();
+                CacheManager.GetInstance().SetPersistent("duration", "kept");
+                HttpContext.Current = new HttpContext(new HttpRequest("", "http://site-a.test/", ""), new HttpResponse(new StringWriter()));
+                Assert.Equal("kept", CacheManager.GetInstance().GetWithoutSesionControl<string>("duration"));
+                System.Threading.Thread.Sleep(1100);
+                Assert.Null(CacheManager.GetInstance().GetWithoutSesionControl<string>("duration"));
+            }
+            finally
+            {
+                cache.CacheType = CacheType.MemoryCache;
+                cache.Duration = 60;
+                CacheManager.DataCacheOption = CacheType.MemoryCache;
+                CacheManager.DataCacheDuration = 60;
+            }
+        }
+
+        [Fact]
+        public void SavedPluginInfoIsReadBackByTheRegistry()
+        {
+            Directory.CreateDirectory(Path.Combine(PluginPath.BaseDirectory, "Alpha"));
+            PluginService.Save(new JALNOREL.Common.Models.ViewModels.PluginViewModel { PluginName = "Alpha", Namespace = "Alpha.Controllers", Version = "2.0" });
+
+            var registry = new PluginService();
+            Assert.Contains("Alpha", registry.SelectAll().Select(i => i.PluginName));
+            Assert.Equal("2.0", registry.SelectByPluginName("Alpha").Version);
+        }
+
+        [Fact]
         public void PluginDllsAreCopiedToTheBinFolderAndTheRegistryListsFoldersWithPluginJson()
         {
             var plugins = PluginPath.BaseDirectory;

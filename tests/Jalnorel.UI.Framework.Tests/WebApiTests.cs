@@ -29,6 +29,21 @@ namespace Jalnorel.UI.Framework.Tests
         }
 
         [Fact]
+        public void WebApiRoutesOfTheSiteReachOnlyControllersOfTheirOwnNamespace()
+        {
+            var json = "{\"Action\":\"List\",\"Lists\":[{\"Name\":\"Page\"}],\"Filters\":[{\"Name\":\"Id\",\"Value\":3}]}";
+            var example = _site.Send(HttpMethod.Post, "/example/api/DataSource", content: new StringContent(json, Encoding.UTF8, "application/json"));
+            Assert.Equal(HttpStatusCode.OK, example.StatusCode);
+            Assert.Contains("\"Title\":\"About\"", example.Content.ReadAsStringAsync().Result);
+
+            Assert.Equal(HttpStatusCode.NotFound, _site.Send(HttpMethod.Post, "/Auth/DataSource/Post", content: new StringContent(json, Encoding.UTF8, "application/json")).StatusCode);
+            Assert.Equal(HttpStatusCode.NotFound, _site.Send(HttpMethod.Post, "/DataSource/Account", content: new FormUrlEncodedContent(new[]
+            {
+                new System.Collections.Generic.KeyValuePair<string, string>("UserName", "admin"), new System.Collections.Generic.KeyValuePair<string, string>("Password", "admin123")
+            })).StatusCode);
+        }
+
+        [Fact]
         public void HandlerRouteServesTheUrlWithItsHttpHandler()
         {
             var response = _site.Send(HttpMethod.Get, "/example/handler/ping?name=a");

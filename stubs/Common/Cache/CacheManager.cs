@@ -1,18 +1,22 @@
 // Stand-in for the maker's JALNOREL.Common library, written from how src calls it.
 using System;
+using System.Collections;
 using System.Collections.Concurrent;
+using System.Web;
 using JALNOREL.Common.Models.ViewModels;
 
 namespace JALNOREL.Common.Cache
 {
     /// <summary>
-    /// Data cache. The persistent entries that src reads and writes live in process memory, so
-    /// they outlast the request whatever DataCacheOption says.
+    /// Data cache. With DataCacheOption ContextCache the entries live in the current request's
+    /// HttpContext.Items (none are kept outside a request); otherwise in process memory. An entry
+    /// lives DataCacheDuration seconds when that is set.
     /// </summary>
     public class CacheManager
     {
         private static readonly CacheManager Instance = new CacheManager();
         private static readonly ConcurrentDictionary<string, object> MemoryStore = new ConcurrentDictionary<string, object>();
+        private const string ContextStoreKey = "__JALNOREL.CacheManager";
 
         static CacheManager()
         {
@@ -32,7 +36,7 @@ namespace JALNOREL.Common.Cache
         public static string MemcachedPoolName { get; set; }
 
         /// <summary>
-        /// Configured duration; SetPersistent entries do not expire by it.
+        /// Seconds an entry lives; null keeps it until it is replaced.
         /// </summary>
         public static int? DataCacheDuration { get; set; }
 
@@ -56,7 +60,8 @@ namespace JALNOREL.Common.Cache
         }
 
         /// <summary>
-        /// The stored entry even when it has expired; null for a missing key.
+        /// The stored entry even when its own ExpireTime has passed; null for a missing key or
+        /// one whose DataCacheDuration has run out.
         /// </summary>
         public T GetWithoutSesionControl<T>(string key) where T : class
         {
@@ -64,14 +69,16 @@ namespace JALNOREL.Common.Cache
             {
                 return null;
             }
-            object value;
-            MemoryStore.TryGetValue(key, out value);
-            return value as T;
+            var entry = Store[key] as Entry;
+            if (entry == null || entry.Until < DateTime.Now)
+            {
+                return null;
+            }
+            return entry.Value as T;
         }
 
         /// <summary>
-        /// Stores the entry under key without an expiry of its own, replacing what was there.
-        /// A null value removes the key.
+        /// Stores the entry under key, replacing what was there. A null value removes the key.
         /// </summary>
         public void SetPersistent(string key, object value)
         {
@@ -81,12 +88,37 @@ namespace JALNOREL.Common.Cache
             }
             if (value == null)
             {
-                object removed;
-                MemoryStore.TryRemove(key, out removed);
+                Store.Remove(key);
             }
             else
             {
-                MemoryStore[key] = value;
+                Store[key] = new Entry
+                {
+                    Value = value,
+                    Until = DataCacheDuration.HasValue ? DateTime.Now.AddSeconds(DataCacheDuration.Value) : DateTime.MaxValue
+                };
+            }
+        }
+
+        private static IDictionary Store
+        {
+            get
+            {
+                if (DataCacheOption != CacheType.ContextCache)
+                {
+                    return MemoryStore;
+                }
+                var context = HttpContext.Current;
+                if (context == null)
+                {
+                    return new Hashtable();
+                }
+                var store = context.Items[ContextStoreKey] as IDictionary;
+                if (store == null)
+                {
+                    context.Items[ContextStoreKey] = store = new Hashtable();
+                }
+                return store;
             }
         }
 
@@ -94,6 +126,13 @@ namespace JALNOREL.Common.Cache
         {
             var pagePluginCache = value as PagePluginCache;
             return pagePluginCache != null && pagePluginCache.ExpireTime < DateTime.Now;
+        }
+
+        private class Entry
+        {
+            public object Value { get; set; }
+
+            public DateTime Until { get; set; }
         }
     }
 }
