@@ -17,10 +17,15 @@ namespace Jalnorel.UI.Framework.Tests
 {
     public class StartTests
     {
+        private static void NewRequest()
+        {
+            HttpContext.Current = new HttpContext(new HttpRequest("", "http://site-a.test/", ""), new HttpResponse(new StringWriter()));
+        }
+
         [Fact]
         public void SettingsStepSetsLanguageCreatesTheGuestOnceAndAppliesCacheSettings()
         {
-            HttpContext.Current = new HttpContext(new HttpRequest("", "http://site-a.test/", ""), new HttpResponse(new StringWriter()));
+            NewRequest();
             DependencyResolver.SetResolver(t => t == typeof(IUserRepository) ? new UserRepository() : null, t => new object[0]);
 
             SettingContext.Current.Cache.CacheType = null;
@@ -41,7 +46,7 @@ namespace Jalnorel.UI.Framework.Tests
         [Fact]
         public void CacheSettingsKeepEntriesForTheRequestOrForTheDuration()
         {
-            HttpContext.Current = new HttpContext(new HttpRequest("", "http://site-a.test/", ""), new HttpResponse(new StringWriter()));
+            NewRequest();
             DependencyResolver.SetResolver(t => t == typeof(IUserRepository) ? new UserRepository() : null, t => new object[0]);
             var cache = SettingContext.Current.Cache;
             try
@@ -51,7 +56,7 @@ namespace Jalnorel.UI.Framework.Tests
                 ApplicationInitialization.Execute();
                 CacheManager.GetInstance().SetPersistent("request", "kept");
                 Assert.Equal("kept", CacheManager.GetInstance().Get<string>("request"));
-                HttpContext.Current = new HttpContext(new HttpRequest("", "http://site-a.test/", ""), new HttpResponse(new StringWriter()));
+                NewRequest();
                 Assert.Null(CacheManager.GetInstance().Get<string>("request"));
 
                 cache.CacheType = CacheType.MemoryCache;
@@ -59,7 +64,7 @@ namespace Jalnorel.UI.Framework.Tests
                 SettingItialize.Initialize();
                 ApplicationInitialization.Execute();
                 CacheManager.GetInstance().SetPersistent("duration", "kept");
-                HttpContext.Current = new HttpContext(new HttpRequest("", "http://site-a.test/", ""), new HttpResponse(new StringWriter()));
+                NewRequest();
                 Assert.Equal("kept", CacheManager.GetInstance().GetWithoutSesionControl<string>("duration"));
                 System.Threading.Thread.Sleep(1100);
                 Assert.Null(CacheManager.GetInstance().GetWithoutSesionControl<string>("duration"));

@@ -37,9 +37,9 @@ namespace Jalnorel.UI.Framework.Tests
             Assert.Contains("\"Title\":\"About\"", example.Content.ReadAsStringAsync().Result);
 
             Assert.Equal(HttpStatusCode.NotFound, _site.Send(HttpMethod.Post, "/Auth/DataSource/Post", content: new StringContent(json, Encoding.UTF8, "application/json")).StatusCode);
-            Assert.Equal(HttpStatusCode.NotFound, _site.Send(HttpMethod.Post, "/DataSource/Account", content: new FormUrlEncodedContent(new[]
+            Assert.Equal(HttpStatusCode.NotFound, _site.Send(HttpMethod.Post, "/DataSource/Account", content: new FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string>
             {
-                new System.Collections.Generic.KeyValuePair<string, string>("UserName", "admin"), new System.Collections.Generic.KeyValuePair<string, string>("Password", "admin123")
+                { "UserName", "admin" }, { "Password", "admin123" }
             })).StatusCode);
         }
 
