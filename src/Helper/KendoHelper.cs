@@ -17,7 +17,7 @@ namespace Jalnorel.UI.Framework.Helper
 					// depth-first order wins.
 					if (descriptor != null && descriptor.Member == fieldName)
 					{
-						result = descriptor.Value.ToString();
+						result = descriptor.Value == null ? string.Empty : descriptor.Value.ToString();
 					}
 					else if (filter is CompositeFilterDescriptor)
 					{

@@ -153,7 +153,8 @@ namespace Jalnorel.UI.Framework.PluginArea
             }
             var id = pagePlugin.Id;
             // Only anonymous requests with a positive duration reach this branch. On a miss the
-            // plugin renders and is stored. On a hit the stored HTML is written unchanged.
+            // plugin renders and a clean render is stored. On a hit the stored HTML is written
+            // unchanged.
             if ((!pageContext.IsAuthenticated) && outputCacheDuration > 0)
             {
                 using (var textWriter = new StringWriter())
@@ -171,10 +172,19 @@ namespace Jalnorel.UI.Framework.PluginArea
                             PageId = pageContext.Page.PageModel.Id,
                             Path = HttpContext.Current.Request.Path
                         };
-                        // Both the stored copy and the HTML returned for this request carry this
+                        // A clean render's stored copy and the HTML returned for it carry this
                         // trailing comment with the key and render time.
                         output.OutputHtml = inRenderOutput + "<!--From Cache :" + OutputCacheKey(pagePlugin) + " LastUpdateDate :" + output.LastUpdateDate.ToString("dd.MM.yyyy HH:mm:ss") + " -->";
-                        CacheManager.GetInstance().SetPersistent(OutputCacheKey(pagePlugin), output);
+                        // Only a clean render is stored. A failed action, or a render that threw and
+                        // left its error markup in the writer, is shown uncached.
+                        if (actionInvokedContext.IsSuccessful() && inRenderOutput == textWriter.ToString())
+                        {
+                            CacheManager.GetInstance().SetPersistent(OutputCacheKey(pagePlugin), output);
+                        }
+                        else
+                        {
+                            output.OutputHtml = textWriter.ToString() + inRenderOutput;
+                        }
                     }
                     else
                     {

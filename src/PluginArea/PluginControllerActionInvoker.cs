@@ -111,15 +111,16 @@ namespace Jalnorel.UI.Framework.PluginArea
             try
             {
                 postActionContext = null;
-                // The cache is read only when the plugin has a positive duration.
-                if (pagePlugin.OutputCacheDuration>0)
+                // The cache is read only when the plugin has a positive duration, and only while
+                // its rendered output is cached, so the action runs again once that has expired.
+                if (pagePlugin.OutputCacheDuration>0 && CacheManager.GetInstance().Get<PagePluginCache>(PluginActionResultExecutor.OutputCacheKey(pagePlugin)) != null)
                 {
                     postActionContext =
                         JALNOREL.Common.Cache.CacheManager.GetInstance()
                             .Get<ActionExecutedContext>(CacheKey(pagePlugin));
                 }
                 // Signed-in editors always run the action. Anonymous requests reuse a cached
-                // action context when one exists. A freshly run context is stored whatever the
+                // action context when one is read. A freshly run context is stored whatever the
                 // duration.
                 if (Page_Context.Current.IsAuthenticated||(postActionContext == null))
                 {
@@ -184,7 +185,7 @@ namespace Jalnorel.UI.Framework.PluginArea
                 flag = true;
                 postContext = new PluginResultExecutedContext(preContext, preContext.Result, true, ex,ex.FullExceptionMessage());
                 filter.OnResultExecuted(postContext);
-                if (postContext.ExceptionHandled)
+                if (!postContext.ExceptionHandled)
                     throw;
             }
             if (!flag)
@@ -202,15 +203,15 @@ namespace Jalnorel.UI.Framework.PluginArea
             var baseResultExecutedContext = new Func<PluginResultExecutedContext>(() =>
             {
                 string executedResult;
-                // When the action failed, the exception message replaces the output and the result
-                // is never executed.
+                // When the action failed, the exception message replaces the output, or nothing
+                // does for a plugin marked SkipError, and the result is never executed.
                 if (actionInvokedContext.ExceptionContext == null)
                 {
                     executedResult = PluginActionResultExecutor.ExecuteResultWithCachable(actionInvokedContext);
                 }
                 else
                 {
-                    executedResult = actionInvokedContext.ExceptionContext.Exception.FullExceptionMessage();
+                    executedResult = actionInvokedContext.PagePlugin.SkipError ? string.Empty : actionInvokedContext.ExceptionContext.Exception.FullExceptionMessage();
                 }
                 return new PluginResultExecutedContext(actionInvokedContext.ControllerContext, actionInvokedContext.ActionResult, false, null, executedResult);
             });

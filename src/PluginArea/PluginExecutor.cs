@@ -117,7 +117,8 @@ namespace Jalnorel.UI.Framework.PluginArea
                         return invoker.ExecuteActionResult(actionInvokedContext);
                     }
 
-                    return new PluginResultExecutedContext(actionInvokedContext.ControllerContext, actionInvokedContext.ActionResult, false, actionInvokedContext.ExceptionContext.Exception, "İncelenecek Case");
+                    // The catch below makes its HTML, with SkipError and the plugin's ErrorHtml.
+                    throw actionInvokedContext.ExceptionContext.Exception;
                 }
             }
             catch (Exception ex)

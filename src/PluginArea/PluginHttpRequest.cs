@@ -25,10 +25,6 @@ namespace Jalnorel.UI.Framework.PluginArea
             {
                 pluginUrl = "~/" + PluginContext.PluginBaseUrl + "/";
             }
-            else
-            {
-                pluginUrl = "~/plugins/newsplugin/news/deneme";
-            }
 
             _appRelativeCurrentExecutionFilePath = pluginUrl;
             var index = pluginUrl.IndexOf('?');

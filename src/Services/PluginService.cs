@@ -26,24 +26,24 @@ namespace Jalnorel.UI.Framework.Services
         public static string PluginTempFolderName = "Temp";
 
 
-        private static readonly List<PluginInfo> Plugins = new List<PluginInfo>();
+        private static volatile List<PluginInfo> Plugins = new List<PluginInfo>();
         private static readonly object LockObj = new object();
 
 
         private static volatile PluginService _service;
 
         /// <summary>
-        /// Each construction clears and refills the shared list, so creating any instance rebuilds
-        /// the registry that the current singleton also reads.
+        /// Each construction builds a new shared list and puts it in place of the old one whole,
+        /// so creating any instance rebuilds the registry that the current singleton also reads.
         /// </summary>
         public PluginService()
         {
-            Plugins.Clear();
             Init();
         }
 
         private void Init()
         {
+            var plugins = new List<PluginInfo>();
             PluginDirectoryManager pluginDirectoryManager = new PluginDirectoryManager();
             var directories =
                 pluginDirectoryManager.GetDirectories();
@@ -56,9 +56,10 @@ namespace Jalnorel.UI.Framework.Services
                 // and is left out of the registry.
                 if (info != null)
                 {
-                    Plugins.Add(info);
+                    plugins.Add(info);
                 }
             }
+            Plugins = plugins;
         }
 
         /// <summary>
@@ -169,10 +170,9 @@ namespace Jalnorel.UI.Framework.Services
                     var item = values.FirstOrDefault(i => i.Key == property.Key);
                     if (item != null)
                     {
-                        // A non-null default from plugin.json takes precedence over the stored
-                        // value. The stored value survives only when the default is null.
-                        // StringValue always mirrors Value.
-                        item.StringValue = item.Value = property.Value ?? item.Value;
+                        // A stored value takes precedence over the plugin.json default, which is
+                        // used only when the stored value is null. StringValue always mirrors Value.
+                        item.StringValue = item.Value = item.Value ?? property.Value;
                         item.Type = property.Type;
                         item.Key = property.Key;
                         item.Name = property.Name;

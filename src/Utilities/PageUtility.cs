@@ -25,17 +25,17 @@ namespace Jalnorel.UI.Framework.Utilities
         {
             var pages = new List<PageViewModel>();
             // When there is no current HttpContext, the exception is swallowed and the empty list
-            // is returned. When the cache has no "ALL_PAGES" entry, the result is null.
+            // is returned, as it is when the cache has no "ALL_PAGES" entry.
             try
             {
-                pages = HttpContext.Current.Cache["ALL_PAGES"] as List<PageViewModel>;
+                pages = HttpContext.Current.Cache["ALL_PAGES"] as List<PageViewModel> ?? pages;
             }
             catch (System.Exception)
             {
             }
 
-            // Without a filter, or with nothing cached, the cached list (or null) is returned as
-            // is.
+            // Without a filter, or with nothing cached, the cached list (or the empty one) is
+            // returned as is.
             if (expression == null || pages == null) return pages;
             return pages.Where(expression).ToList();
         }

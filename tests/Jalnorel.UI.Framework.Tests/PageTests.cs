@@ -16,8 +16,19 @@ namespace Jalnorel.UI.Framework.Tests
             Assert.Contains("<title>Site A</title>", html);
             Assert.Contains("<header>Default header</header>", html);
             Assert.True(html.IndexOf("First greeting") < html.IndexOf("Second greeting"), html);
+            // The side holds a failing plugin and a failing one marked SkipError, which shows nothing.
             Assert.Contains("<aside>Sample plugin failed</aside>", html);
             Assert.Contains("<p class=\"error\">Sample plugin is not available</p>", html);
+        }
+
+        // Page 27's layout renders two plugins itself: Stamp, and Broken, whose view throws after it set its ErrorHtml.
+        [Fact]
+        public void PluginsThatTheLayoutRendersRunUncachedAndAFailedRenderShowsItsErrorHtml()
+        {
+            var html = _site.Get("/direct");
+
+            Assert.Matches("<main><div class=\"stamp\" data-uniqid=\"Stamp_\\d+\">[0-9a-f-]{36}</div>\\s*</main>", html);
+            Assert.Contains("<aside><p class=\"error\">Sample plugin is not available</p></aside>", html);
         }
 
         [Fact]

@@ -43,6 +43,7 @@ namespace Jalnorel.UI.Framework.Tests
             var filters = new List<IFilterDescriptor>
             {
                 new FilterDescriptor { Member = "Title", Value = "first" },
+                new FilterDescriptor { Member = "Slug", Value = null },
                 new CompositeFilterDescriptor
                 {
                     FilterDescriptors = new List<IFilterDescriptor>

@@ -39,7 +39,8 @@ namespace Jalnorel.UI.Framework.Tests
             return _site.Send(HttpMethod.Post, path, content: new FormUrlEncodedContent(values)).Content.ReadAsStringAsync().Result;
         }
 
-        // Page 20: plugins with output cache durations of 60 (cache-60), 0 (cache-0) and 1 second (cache-1).
+        // Page 20: plugins with output cache durations of 60 (cache-60), 0 (cache-0) and 1 second (cache-1),
+        // and Broken (broken-60, 60 seconds), whose view throws after it set its ErrorHtml.
         [Fact]
         public void AnonymousOutputCacheServesTheFirstRenderUntilItExpiresAndNeverWithDurationZero()
         {
@@ -52,6 +53,19 @@ namespace Jalnorel.UI.Framework.Tests
             Assert.NotEqual(Stamp(first, "cache-0"), Stamp(second, "cache-0"));
             Assert.DoesNotContain("PagePluginOutputCache_21_", second);
             Assert.NotEqual(Stamp(first, "cache-1"), Stamp(second, "cache-1"));
+            Assert.Contains("<p class=\"error\">Sample plugin is not available</p>", second);
+            Assert.DoesNotContain("PagePluginOutputCache_34_", second);
+        }
+
+        // Page 20's greeting-1 shows its stored Greeting and is cached for 1 second.
+        [Fact]
+        public void CachedPluginActionRunsAgainOnceItsOutputHasExpired()
+        {
+            Assert.Contains(">Cached greeting</div>", _site.Get("/plugin-cache"));
+            _site.Send(HttpMethod.Post, "/DataSource/DataSource", content: new StringContent("{\"Action\":2,\"Lists\":[{\"Name\":\"PagePluginProperty\"}],\"Columns\":[{\"Name\":\"Value\",\"Value\":\"Changed greeting\"}],\"Filters\":[{\"Name\":\"Id\",\"Value\":22}]}", System.Text.Encoding.UTF8, "application/json"));
+            Thread.Sleep(1500);
+
+            Assert.Contains(">Changed greeting</div>", _site.Get("/plugin-cache"));
         }
 
         // Page 21 is parametrized: by-path is output-cache-parametrized, by-language is not.
@@ -181,11 +195,11 @@ namespace Jalnorel.UI.Framework.Tests
         // Page 26: props-stored has stored Greeting and Footer; props-none has none. In plugin.json
         // Greeting defaults to null and Footer to "Sample footer".
         [Fact]
-        public void PluginPropertyIsItsNonNullDefaultElseItsStoredValue()
+        public void PluginPropertyIsItsStoredValueElseItsDefault()
         {
             var html = _site.Get("/props");
 
-            Assert.Contains("<div class=\"props\">Stored greeting|Sample footer</div>", html);
+            Assert.Contains("<div class=\"props\">Stored greeting|Stored footer</div>", html);
             Assert.Contains("<div class=\"props\">|Sample footer</div>", html);
         }
 

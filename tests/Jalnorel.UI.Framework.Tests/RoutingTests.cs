@@ -7,6 +7,7 @@ using System.Text;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
+using Jalnorel.UI.Framework.Utilities;
 using Jalnorel.UI.Framework.Web.Mvc;
 using Jalnorel.UI.Framework.Web.Mvc.Routing;
 using Xunit;
@@ -57,6 +58,22 @@ namespace Jalnorel.UI.Framework.Tests
         }
 
         [Fact]
+        public void NoCachedPagesGiveNoDomainAndNoPageRoute()
+        {
+            HttpContext.Current = new HttpContext(new HttpRequest("", "http://site-a.test/about", ""), new HttpResponse(new StringWriter()));
+            try
+            {
+                HttpRuntime.Cache.Remove("ALL_PAGES");
+                Assert.Equal("", RouteUtility.CurrentDomainName);
+                Assert.Null(new TalnovioRoute("{*UrlIdentifier}", new MvcRouteHandler()).GetRouteData(new FakeHttpContext("/about")));
+            }
+            finally
+            {
+                HttpContext.Current = null;
+            }
+        }
+
+        [Fact]
         public void ControllerFactoryFindsTheControllerInTheRouteNamespacesAndCachesItsType()
         {
             using (new TestResolver())
@@ -85,6 +102,7 @@ namespace Jalnorel.UI.Framework.Tests
                 try
                 {
                     Assert.IsType<MvcDefaultNs.ProbeController>(factory.CreateController(Request(null), "Probe"));
+                    Assert.IsType<MvcRouteNs.RouteOnlyController>(factory.CreateController(Request(RouteNs), "RouteOnly"));
                 }
                 finally
                 {
@@ -221,6 +239,10 @@ namespace Jalnorel.UI.Framework.Tests
 namespace Jalnorel.UI.Framework.Tests.MvcRouteNs
 {
     public class ProbeController : Controller
+    {
+    }
+
+    public class RouteOnlyController : Controller
     {
     }
 }

@@ -90,6 +90,21 @@ namespace Jalnorel.UI.Framework.Tests
         }
 
         [Fact]
+        public void RegistryStaysWholeForReadersWhileItIsReloaded()
+        {
+            Directory.CreateDirectory(Path.Combine(PluginPath.BaseDirectory, "Alpha"));
+            PluginService.Save(new JALNOREL.Common.Models.ViewModels.PluginViewModel { PluginName = "Alpha", Namespace = "Alpha.Controllers" });
+            var registry = new PluginService();
+
+            var reloads = System.Threading.Tasks.Task.Run(() => { for (var i = 0; i < 200; i++) registry.ReLoad(); });
+            while (!reloads.IsCompleted)
+            {
+                Assert.NotNull(registry.SelectByPluginName("Alpha"));
+            }
+            reloads.Wait();
+        }
+
+        [Fact]
         public void PluginDllsAreCopiedToTheBinFolderAndTheRegistryListsFoldersWithPluginJson()
         {
             var plugins = PluginPath.BaseDirectory;

@@ -28,7 +28,7 @@ namespace Jalnorel.UI.Framework.Web.Mvc
         {
             Type ct = default(Type);
 
-            object namespaces;
+            object namespaces = null;
             if ((requestContext != null) &&
                      requestContext.RouteData.DataTokens.TryGetValue("Namespaces", out namespaces))
             {
@@ -70,10 +70,11 @@ namespace Jalnorel.UI.Framework.Web.Mvc
 
                 if (requestContext != null)
                 {
-                    // Replaces the route's Namespaces token for this request with the defaults and
-                    // their sub-namespaces.
+                    // Replaces the route's Namespaces token with the defaults and their
+                    // sub-namespaces for this lookup; the route's own are put back for the next.
                     requestContext.RouteData.DataTokens["Namespaces"] = t;
                     var t2 = base.GetControllerType(requestContext, controllerName);
+                    requestContext.RouteData.DataTokens["Namespaces"] = namespaces;
 
                     if (t2 != default(Type))
                     {

@@ -27,7 +27,7 @@ namespace Jalnorel.UI.Framework.Web.Mvc.Result
 
         private void WriteDataTable(Stream stream)
         {
-            StreamWriter streamWriter = new StreamWriter(stream, Encoding.Default);
+            StreamWriter streamWriter = new StreamWriter(stream, Encoding.UTF8);
             WriteHeaderLine(streamWriter);
             streamWriter.WriteLine();
 

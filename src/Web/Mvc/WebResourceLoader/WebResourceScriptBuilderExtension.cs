@@ -78,9 +78,14 @@ namespace Jalnorel.UI.Framework.Web.Mvc.WebResourceLoader
         {
             // Registers every script collected in the page context so far, then renders the bundle
             // tags.
-            BundleConfigRegister.RegisterScript(virtualPath, Page_Context.Current.Scripts.ToArray());
-
-            IHtmlString result = Scripts.Render(virtualPath);
+            // The bundle path is shared by every page of the plugin, so registering and
+            // rendering are one step for concurrent requests.
+            IHtmlString result;
+            lock (BundleTable.Bundles)
+            {
+                BundleConfigRegister.RegisterScript(virtualPath, Page_Context.Current.Scripts.ToArray());
+                result = Scripts.Render(virtualPath);
+            }
             return result;
         }
         #endregion

@@ -83,9 +83,14 @@ namespace Jalnorel.UI.Framework.Web.Mvc.WebResourceLoader
         {
             // Registers every style collected in the page context so far with the default CSS
             // transform, then renders the link tags.
-            BundleConfigRegister.RegisterStyle(virtualPath, Page_Context.Current.Styles.ToArray());
-
-            IHtmlString result = Styles.Render(virtualPath);
+            // The bundle path is shared by every page of the plugin, so registering and
+            // rendering are one step for concurrent requests.
+            IHtmlString result;
+            lock (BundleTable.Bundles)
+            {
+                BundleConfigRegister.RegisterStyle(virtualPath, Page_Context.Current.Styles.ToArray());
+                result = Styles.Render(virtualPath);
+            }
             return result;
         }
         #endregion
