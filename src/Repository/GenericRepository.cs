@@ -27,7 +27,7 @@ namespace Jalnorel.UI.Framework.Repository
         {
             var insert = TalnovioObject.Insert(typeof(K).Name);
         
-            K editEntity = default(K) == null ? new K() : default(K);
+            var editEntity = new K();
             var propertyChanged = CommonHelper.PropertyToChangeDictionary(editEntity, entity);
             
             foreach (var item in propertyChanged.Modified)
@@ -40,18 +40,16 @@ namespace Jalnorel.UI.Framework.Repository
                 insert = insert.Column(item.Key, item.Value);
             }
 
-            var result = insert.Execute();
-            return result;
+            return insert.Execute();
         }
 
         public virtual MDataSourceResult Delete(T entity)
         {
             var del = TalnovioObject.Delete(typeof(T).Name);
-            T editEntity = default(T) == null ? new T() : default(T);
+            var editEntity = new T();
             var propertyChanged = CommonHelper.PropertyToChangeDictionary(editEntity, entity);
             del = propertyChanged.Modified.Aggregate(del, (current, o) => current.Where(o.Key, o.Value));
-            var result = del.Execute();
-            return result;
+            return del.Execute();
         }
 
         public MDataSourceResult Update(T entity)
@@ -98,8 +96,7 @@ namespace Jalnorel.UI.Framework.Repository
                 update.Where(item.Key, item.Value);
             }
 
-            var result = update.Execute();
-            return result;
+            return update.Execute();
         }
         
 

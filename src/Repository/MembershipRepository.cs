@@ -24,16 +24,16 @@ namespace Jalnorel.UI.Framework.Repository
         public T Select(string userName, string password)
         {
             string hashPassword = FormsAuthentication.HashPasswordForStoringInConfigFile(password, "md5");
-            T entity = GetQuery().Where("Email", userName).Where("Password", hashPassword).FirstOrDefault<T>();
-            T entity2 = GetQuery().Where("UserName", userName).Where("Password", hashPassword).FirstOrDefault<T>();
+            T byEmail = GetQuery().Where("Email", userName).Where("Password", hashPassword).FirstOrDefault<T>();
+            T byUserName = GetQuery().Where("UserName", userName).Where("Password", hashPassword).FirstOrDefault<T>();
 
-            if (entity != null)
+            if (byEmail != null)
             {
-                return entity;
+                return byEmail;
             }
-            else if (entity2 != null)
+            else if (byUserName != null)
             {
-                return entity2;
+                return byUserName;
             }
 
             return default(T);
@@ -88,14 +88,11 @@ namespace Jalnorel.UI.Framework.Repository
 
             outputDataset.Columns.Remove("Id");
 
-            string resultJson = string.Empty;
             if (outputDataset.Rows.Count == 1)
             {
-                resultJson = JsonConvert.SerializeObject(outputDataset.Rows[0], Formatting.None, new DataRowConverter());
-                return resultJson;
+                return JsonConvert.SerializeObject(outputDataset.Rows[0], Formatting.None, new DataRowConverter());
             }
-            resultJson = JsonConvert.SerializeObject(outputDataset, Formatting.None);
-            return resultJson;
+            return JsonConvert.SerializeObject(outputDataset, Formatting.None);
         }
 
 
@@ -168,8 +165,7 @@ namespace Jalnorel.UI.Framework.Repository
             KeyValue email = formValues.FirstOrDefault(i => i.Key == "email");
             if (email != null)
             {
-                var exits = this.EmailExists(email.Value);
-                if (exits)
+                if (this.EmailExists(email.Value))
                 {
                     returnValue.Alerts.Add(new Alert("Mail adresi kullanılıyor"));
                     returnValue.ResultType = ResultType.Unsuccessful;
@@ -179,8 +175,7 @@ namespace Jalnorel.UI.Framework.Repository
             KeyValue username = formValues.FirstOrDefault(i => i.Key == "username");
             if (username != null)
             {
-                var exits = this.UsernameExists(username.Value);
-                if (exits)
+                if (this.UsernameExists(username.Value))
                 {
                     returnValue.Alerts.Add(new Alert("Kullanıcı adı kullanılıyor"));
                     returnValue.ResultType = ResultType.Unsuccessful;
@@ -190,8 +185,7 @@ namespace Jalnorel.UI.Framework.Repository
             KeyValue twitterId = formValues.FirstOrDefault(i => i.Key == "twitterid");
             if (twitterId != null)
             {
-                var exits = this.TwitterIdExits(twitterId.Value);
-                if (exits)
+                if (this.TwitterIdExits(twitterId.Value))
                 {
                     returnValue.Alerts.Add(new Alert("TwitterId kullanılıyor"));
                     returnValue.ResultType = ResultType.Unsuccessful;
@@ -201,8 +195,7 @@ namespace Jalnorel.UI.Framework.Repository
             KeyValue facebookId = formValues.FirstOrDefault(i => i.Key == "facebookid");
             if (facebookId != null)
             {
-                var exits = this.FacebookIdExits(facebookId.Value);
-                if (exits)
+                if (this.FacebookIdExits(facebookId.Value))
                 {
                     returnValue.Alerts.Add(new Alert("FacebookId kullanılıyor"));
                     returnValue.ResultType = ResultType.Unsuccessful;
@@ -216,7 +209,7 @@ namespace Jalnorel.UI.Framework.Repository
 
 
             JSonObject jsonObject = new JSonObject();
-            jsonObject.Lists.Add(new JALNOREL.Common.Models.ViewModels.List("Membership"));
+            jsonObject.Lists.Add(new List("Membership"));
 
             jsonObject.Action = ActionType.Add;
             foreach (var item in formValues)
@@ -227,16 +220,16 @@ namespace Jalnorel.UI.Framework.Repository
             if (jsonObject.Columns.All(i => i.Name != "title"))
             {
                 string title = string.Empty;
-                var email1 = jsonObject.Columns.FirstOrDefault(i => i.Name == "email");
-                if (email1 != null)
+                var emailColumn = jsonObject.Columns.FirstOrDefault(i => i.Name == "email");
+                if (emailColumn != null)
                 {
-                    title = email1.Value.ToString();
+                    title = emailColumn.Value.ToString();
                 }
 
-                var username1 = jsonObject.Columns.FirstOrDefault(i => i.Name == "username");
-                if (username1 != null)
+                var usernameColumn = jsonObject.Columns.FirstOrDefault(i => i.Name == "username");
+                if (usernameColumn != null)
                 {
-                    title = username1.Value.ToString();
+                    title = usernameColumn.Value.ToString();
                 }
 
                 jsonObject.Columns.Add(new Column("title", "title", title));
@@ -251,7 +244,7 @@ namespace Jalnorel.UI.Framework.Repository
         public OperationResult Update(List<KeyValue> formValues, Guid contentId)
         {
             JSonObject jsonObject = new JSonObject();
-            jsonObject.Lists.Add(new JALNOREL.Common.Models.ViewModels.List("Membership"));
+            jsonObject.Lists.Add(new List("Membership"));
 
             jsonObject.Action = ActionType.Update;
             foreach (var item in formValues)

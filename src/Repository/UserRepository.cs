@@ -30,8 +30,7 @@ namespace Jalnorel.UI.Framework.Repository
                 .Column("CreatedBy")
                 .Column("UpdatedBy")
                 .Where("Slug", userName);
-            var user = query.FirstOrDefault<User>();
-            return user;
+            return query.FirstOrDefault<User>();
         }
 
         public User SelectUser(string userName, string password)
@@ -50,8 +49,7 @@ namespace Jalnorel.UI.Framework.Repository
                 .Column("UpdatedBy")
                 .Where("Slug", userName)
                 .Where("Password", hashPassword);
-            var user = query.FirstOrDefault<User>();
-            return user;
+            return query.FirstOrDefault<User>();
         }
 
         public User SelectUserById(int id)
@@ -69,8 +67,7 @@ namespace Jalnorel.UI.Framework.Repository
                 .Column("CreatedBy")
                 .Column("UpdatedBy")
                 .Where("Id", id);
-            var user = query.FirstOrDefault<User>();
-            return user;
+            return query.FirstOrDefault<User>();
         }
 
 
@@ -84,8 +81,8 @@ namespace Jalnorel.UI.Framework.Repository
             if (result.ResultCode == JALNOREL.Common.Result.ResultCode.Ok)
             {
                 var resultId = result.OutParameters.InsertedId();
-                var r = TalnovioObject.Query("User"
-                    ).Column("ContentId", "Id")
+                var query = TalnovioObject.Query("User")
+                    .Column("ContentId", "Id")
                     .Column("Title")
                     .Column("Slug")
                     .Column("Password")
@@ -95,7 +92,7 @@ namespace Jalnorel.UI.Framework.Repository
                     .Column("CreatedBy")
                     .Column("UpdatedBy")
                 .Where("Id", resultId);
-                return r.FirstOrDefault<User>();
+                return query.FirstOrDefault<User>();
             }
 
             throw new JALNOREL.Common.Exceptions.JalnorelException(result.ResultMessage);
@@ -106,17 +103,16 @@ namespace Jalnorel.UI.Framework.Repository
         /// Links a user to a role, then returns the row read back by its inserted id, or null when
         /// none matches.
         /// </summary>
-        public UserRole  InsertUserRole(Guid userId,Guid roleId)
+        public UserRole InsertUserRole(Guid userId, Guid roleId)
         {
-            var obj = new UserRole();
-            obj.RoleId = roleId;
-            obj.UserId = userId;
+            var userRole = new UserRole();
+            userRole.RoleId = roleId;
+            userRole.UserId = userId;
 
-            var result = Add<UserRole>(obj);
+            var result = Add<UserRole>(userRole);
             var resultId = result.OutParameters.InsertedId();
 
-            var userRole = Jalnorel.Sdk.TalnovioObject.Query("UserRole").Where("Id", resultId);
-            return userRole.FirstOrDefault<UserRole>();
+            return TalnovioObject.Query("UserRole").Where("Id", resultId).FirstOrDefault<UserRole>();
         }
     }
 }
