@@ -22,11 +22,7 @@ namespace Jalnorel.UI.Framework
         /// <value>The current.</value>
         public static Page_Context Current
         {
-            get
-            {
-                var context = DependencyResolver.Current.GetService<Page_Context>();
-                return context;
-            }
+            get { return DependencyResolver.Current.GetService<Page_Context>(); }
         }
 
         /// <summary>
@@ -81,7 +77,6 @@ namespace Jalnorel.UI.Framework
         {
             Styles = new List<string>();
             Scripts = new List<string>();
-            PagePlugin = new List<PagePluginViewModel>();
             ControllerContext = controllerContext;
 
             Page = page;

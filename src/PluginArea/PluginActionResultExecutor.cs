@@ -38,13 +38,12 @@ namespace Jalnorel.UI.Framework.PluginArea
         /// </summary>
         public static string OutputCacheKey(PagePluginViewModel pagePlugin)
         {
-            var plugin = pagePlugin;
             var pageContext=Page_Context.Current;
             if (pageContext.IsNotNull())
             {
                 var model = pageContext.Page.PageModel;
-                string key = "PagePluginOutputCache_" + plugin.Id;
-                if (model.IsParametrized && plugin.IsOutputCacheParametrized)
+                string key = "PagePluginOutputCache_" + pagePlugin.Id;
+                if (model.IsParametrized && pagePlugin.IsOutputCacheParametrized)
                 {
                     key += "_" + HttpContext.Current.Request.Path;
                 }
@@ -113,7 +112,7 @@ namespace Jalnorel.UI.Framework.PluginArea
             var controllerContext = actionInvokedContext.ControllerContext;
             var pagePlugin = actionInvokedContext.PagePlugin;
           
-            var startTimeSpan = DateTime.Now.Ticks;
+            var startTicks = DateTime.Now.Ticks;
 
             string resultString;
 
@@ -151,7 +150,6 @@ namespace Jalnorel.UI.Framework.PluginArea
             {
                 output = CacheManager.GetInstance().Get<PagePluginCache>(OutputCacheKey(pagePlugin));
             }
-            var id = pagePlugin.Id;
             // Only anonymous requests with a positive duration reach this branch. On a miss the
             // plugin renders and a clean render is stored. On a hit the stored HTML is written
             // unchanged.
@@ -198,7 +196,7 @@ namespace Jalnorel.UI.Framework.PluginArea
             {
                 var pen = new ProcessForPenViewModel
                 {
-                    PagePluginId = id,
+                    PagePluginId = pagePlugin.Id,
                     PluginName = PluginContext.Current==null?"Plugin Bulunamadı": PluginContext.Current.PluginInfo.PluginName,
                     PluginVirtualPath = PluginContext.Current == null ? "Plugin Bulunamadı" : PluginContext.Current.PluginPath.VirtualPath,
                     OutputDuration = outputCacheDuration,
@@ -228,9 +226,9 @@ namespace Jalnorel.UI.Framework.PluginArea
                             }
                         }
                         // The overlay's opening markup is written before the plugin's own output.
-                        var htmlForPLugin = RazorExtension.RenderViewToString(controller.ControllerContext, "~/areas/talnovio/Views/ManagementToolBox/SpanForPen.cshtml",
+                        var htmlForPlugin = RazorExtension.RenderViewToString(controller.ControllerContext, ManagementToolBoxController.ViewPath + "SpanForPen.cshtml",
                             pen, false);
-                        textWriter.Write(htmlForPLugin);
+                        textWriter.Write(htmlForPlugin);
                     }
                     if (actionInvokedContext.IsSuccessful())
                     {
@@ -245,12 +243,12 @@ namespace Jalnorel.UI.Framework.PluginArea
 
                     // Measured after the plugin has rendered, so only the script view written next
                     // receives the duration.
-                    pen.RenderingDuration = new TimeSpan(DateTime.Now.Ticks - startTimeSpan).TotalMilliseconds.ToString("N0");
+                    pen.RenderingDuration = new TimeSpan(DateTime.Now.Ticks - startTicks).TotalMilliseconds.ToString("N0");
 
                     if (pageContext.IsAuthenticated)
                     {
                         controller = ControllerUtility.CreateController<ManagementToolBoxController>(null);
-                        var htmlForJs = RazorExtension.RenderViewToString(controller.ControllerContext, "~/areas/talnovio/Views/ManagementToolBox/JavaScriptForPen.cshtml",
+                        var htmlForJs = RazorExtension.RenderViewToString(controller.ControllerContext, ManagementToolBoxController.ViewPath + "JavaScriptForPen.cshtml",
                             pen, false);
                         textWriter.Write(htmlForJs);
                     }

@@ -71,12 +71,10 @@ namespace Jalnorel.UI.Framework.PluginArea
         /// </summary>
         private IEnumerable<T> GetFilter<T>(ReflectedActionDescriptor actionDescriptor) where T : FilterAttribute
         {
-            T[] customAttributes = (T[])actionDescriptor.MethodInfo.ReflectedType.GetCustomAttributes(typeof(T), true);
-            T[] attributeArray2 = (T[])actionDescriptor.MethodInfo.GetCustomAttributes(typeof(T), true);
+            T[] classAttributes = (T[])actionDescriptor.MethodInfo.ReflectedType.GetCustomAttributes(typeof(T), true);
+            T[] methodAttributes = (T[])actionDescriptor.MethodInfo.GetCustomAttributes(typeof(T), true);
 
-            var x = customAttributes.Concat(attributeArray2).OrderBy((T attr) => attr.Order).ToList<T>();
-
-            return x;
+            return classAttributes.Concat(methodAttributes).OrderBy(attr => attr.Order).ToList();
         }
 
         public override bool InvokeAction(ControllerContext controllerContext, string actionName)
@@ -110,14 +108,11 @@ namespace Jalnorel.UI.Framework.PluginArea
             ActionExecutedContext postActionContext = null;
             try
             {
-                postActionContext = null;
                 // The cache is read only when the plugin has a positive duration, and only while
                 // its rendered output is cached, so the action runs again once that has expired.
                 if (pagePlugin.OutputCacheDuration>0 && CacheManager.GetInstance().Get<PagePluginCache>(PluginActionResultExecutor.OutputCacheKey(pagePlugin)) != null)
                 {
-                    postActionContext =
-                        JALNOREL.Common.Cache.CacheManager.GetInstance()
-                            .Get<ActionExecutedContext>(CacheKey(pagePlugin));
+                    postActionContext = CacheManager.GetInstance().Get<ActionExecutedContext>(CacheKey(pagePlugin));
                 }
                 // Signed-in editors always run the action. Anonymous requests reuse a cached
                 // action context when one is read. A freshly run context is stored whatever the
@@ -131,7 +126,7 @@ namespace Jalnorel.UI.Framework.PluginArea
                     var parameters = GetParameterValues(controllerContext, actionDescriptor);
                     postActionContext = InvokeActionMethodWithFilters(controllerContext, filters.ActionFilters,
                         actionDescriptor, parameters);
-                    JALNOREL.Common.Cache.CacheManager.GetInstance().SetPersistent(CacheKey(pagePlugin), postActionContext);
+                    CacheManager.GetInstance().SetPersistent(CacheKey(pagePlugin), postActionContext);
                 }
                 return new PluginActionInvokedContext(pagePlugin, controllerContext, postActionContext.Result, null);
             }
@@ -151,8 +146,7 @@ namespace Jalnorel.UI.Framework.PluginArea
         {
             string actionName = actionInvokedContext.ControllerContext.RouteData.GetRequiredString("action");
             FilterInfo filters = GetFilters(actionInvokedContext.ControllerContext, actionName);
-            PluginResultExecutedContext resultExecutedContext = CustomInvokeActionResultWithFilters(actionInvokedContext, filters.ResultFilters);
-            return resultExecutedContext;
+            return CustomInvokeActionResultWithFilters(actionInvokedContext, filters.ResultFilters);
         }
 
         /// <summary>
@@ -168,29 +162,29 @@ namespace Jalnorel.UI.Framework.PluginArea
             {
                 return new PluginResultExecutedContext(preContext, preContext.Result, true, null,"");
             }
-            bool flag = false;
+            bool wasError = false;
             PluginResultExecutedContext postContext = null;
             try
             {
                 postContext = continuation();
             }
-                catch (ThreadAbortException ex)
+            catch (ThreadAbortException ex)
             {
-                postContext = new PluginResultExecutedContext(preContext, preContext.Result, false, ex, ((Exception)ex).FullExceptionMessage());
+                postContext = new PluginResultExecutedContext(preContext, preContext.Result, false, ex, ex.FullExceptionMessage());
                 filter.OnResultExecuted(postContext);
                 throw;
             }
             catch (Exception ex)
             {
-                flag = true;
+                wasError = true;
                 postContext = new PluginResultExecutedContext(preContext, preContext.Result, true, ex,ex.FullExceptionMessage());
                 filter.OnResultExecuted(postContext);
                 if (!postContext.ExceptionHandled)
                     throw;
             }
-            if (!flag)
+            if (!wasError)
             {
-                filter.OnResultExecuted((ResultExecutedContext)postContext);
+                filter.OnResultExecuted(postContext);
             }
             return postContext;
         }
@@ -235,8 +229,7 @@ namespace Jalnorel.UI.Framework.PluginArea
 
         protected override AuthorizationContext InvokeAuthorizationFilters(ControllerContext controllerContext, IList<IAuthorizationFilter> filters, ActionDescriptor actionDescriptor)
         {
-            var authorizationContext = base.InvokeAuthorizationFilters(controllerContext, filters, actionDescriptor);
-            return authorizationContext;
+            return base.InvokeAuthorizationFilters(controllerContext, filters, actionDescriptor);
         }
     }
 }

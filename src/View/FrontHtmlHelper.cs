@@ -77,20 +77,20 @@ namespace Jalnorel.UI.Framework.View
         protected virtual IEnumerable<IHtmlString> RenderPositionContents(IEnumerable<PagePluginViewModel> positions)
         {
             // OrderBy is stable, so plugins with equal Order keep their list order.
-            foreach (var it in positions.OrderBy(it => it.Order))
+            foreach (var pagePlugin in positions.OrderBy(it => it.Order))
             {
-                yield return RenderPlugin(it);
+                yield return RenderPlugin(pagePlugin);
             }
         }
 
-        protected virtual PluginActionInvokedContext GetPluginActionResult(int pagePositionId)
+        protected virtual PluginActionInvokedContext GetPluginActionResult(int pagePluginId)
         {
             IDictionary<int, PluginActionInvokedContext> results = PageContext.PluginResults;
             // Null means no result was prepared for this plugin Id, and the caller invokes the
             // action itself.
-            if (results.ContainsKey(pagePositionId))
+            if (results.ContainsKey(pagePluginId))
             {
-                return results[pagePositionId];
+                return results[pagePluginId];
             }
             return null;
         }
@@ -127,7 +127,7 @@ namespace Jalnorel.UI.Framework.View
             }
             // Executing a plugin can replace the ambient plugin context. It is restored afterwards
             // so the caller keeps its own context, but it is not restored if execution throws.
-            var backUpned_plugincontext = PluginContext.Current;
+            var previousPluginContext = PluginContext.Current;
             PluginActionInvokedContext pluginResult = GetPluginActionResult(pagePluginViewModel.Id);
             PluginResultExecutedContext resultExecutedContext;
             if (pluginResult != null)
@@ -139,7 +139,7 @@ namespace Jalnorel.UI.Framework.View
                 var invokedContext = PluginExecutor.InvokeAction(PageContext.ControllerContext, pagePluginViewModel);
                 resultExecutedContext = PluginExecutor.ExecuteActionResult(invokedContext);
             }
-            PluginContext.Current = backUpned_plugincontext;
+            PluginContext.Current = previousPluginContext;
             return new HtmlString(resultExecutedContext.ResultHtml);
         }
 
