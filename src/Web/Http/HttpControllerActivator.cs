@@ -27,8 +27,7 @@ namespace Jalnorel.UI.Framework.Web.Http
 
         public IHttpController Create(HttpRequestMessage request, HttpControllerDescriptor controllerDescriptor, Type controllerType)
         {
-            IHttpController controller = null;
-            return controller;
+            return null;
         }
     }
 }

@@ -44,7 +44,7 @@ namespace Jalnorel.UI.Framework.Web.Http
             var namespaceName = GetNamespace(routeData, NamespaceKey);
             if (namespaceName == null)
             {
-                throw new HttpResponseException(System.Net.HttpStatusCode.NotFound);
+                throw new HttpResponseException(HttpStatusCode.NotFound);
             }
 
             var controllerName = GetRouteVariable<string>(routeData, ControllerKey);
@@ -87,8 +87,8 @@ namespace Jalnorel.UI.Framework.Web.Http
                 {
                     // Strips the "Controller" suffix: "UsersController" becomes "Users". A type
                     // name shorter than the suffix makes Remove throw.
-                    var assemblyQualifiedName = t.Name.Remove(t.Name.Length - DefaultHttpControllerSelector.ControllerSuffix.Length);
-                    var fullname = string.Format(CultureInfo.InvariantCulture, "{0}.{1}", t.Namespace, assemblyQualifiedName);
+                    var controllerName = t.Name.Remove(t.Name.Length - DefaultHttpControllerSelector.ControllerSuffix.Length);
+                    var fullname = string.Format(CultureInfo.InvariantCulture, "{0}.{1}", t.Namespace, controllerName);
                     // The first type stays in the dictionary until the loop ends. Afterwards every
                     // duplicated name is dropped, so no ambiguous name ever resolves.
                     if (dictionary.Keys.Contains(fullname))

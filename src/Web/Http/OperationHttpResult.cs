@@ -50,7 +50,7 @@ namespace Jalnorel.UI.Framework.Web.Http
 					_result.Entity = res;
 				}
 				// Success maps to 200, and every other result type to 400.
-				var response = new HttpResponseMessage(_result.ResultType == JALNOREL.Common.Result.ResultType.Success ? HttpStatusCode.OK : HttpStatusCode.BadRequest);
+				var response = new HttpResponseMessage(_result.ResultType == ResultType.Success ? HttpStatusCode.OK : HttpStatusCode.BadRequest);
 				response.Content = new ObjectContent<OperationResult>(_result,
 					new JsonMediaTypeFormatter());
 				response.Content.Headers.ContentType = new MediaTypeHeaderValue("application/json") { CharSet = Encoding.UTF8.WebName };

@@ -1,9 +1,6 @@
 using System;
 using System.Linq;
 using System.Web.Mvc;
-
-using Autofac;
-
 using System.Web;
 using System.Collections.Generic;
 using System.Web.Routing;
@@ -20,13 +17,12 @@ namespace Jalnorel.UI.Framework.Web.Mvc
                 return base.GetControllerInstance(requestContext, controllerType);
 
             // Null when the resolver has no instance or it is not a Controller.
-            var controllerType1 = DependencyResolver.Current.GetService(controllerType) as Controller;
-            return controllerType1;
+            return DependencyResolver.Current.GetService(controllerType) as Controller;
         }
 
         protected override Type GetControllerType(RequestContext requestContext, string controllerName)
         {
-            Type ct = default(Type);
+            Type controllerType = null;
 
             object namespaces = null;
             if ((requestContext != null) &&
@@ -34,36 +30,35 @@ namespace Jalnorel.UI.Framework.Web.Mvc
             {
                 // Keeps MVC from searching outside the route's namespaces.
                 requestContext.RouteData.DataTokens["UseNamespaceFallback"] = false;
-                var namespaces2 = namespaces as IEnumerable<string>;
-                if (namespaces2 != null && namespaces2.Any())
+                var routeNamespaces = namespaces as IEnumerable<string>;
+                if (routeNamespaces != null && routeNamespaces.Any())
                 {
-                    var obj = ControllerTypeCache.GetControllerType(controllerName, namespaces2);
+                    var cachedType = ControllerTypeCache.GetControllerType(controllerName, routeNamespaces);
 
-                    if (obj != null)
+                    if (cachedType != null)
                     {
-                        ct = (Type)obj;
+                        controllerType = (Type)cachedType;
                     }
                 }
             }
 
-            if (ct != default(Type))  // cache hit
+            if (controllerType != null)  // cache hit
             {
-                return ct;
+                return controllerType;
             }
             if (ControllerBuilder.Current.DefaultNamespaces != null && (ControllerBuilder.Current.DefaultNamespaces.Count > 0))
             {
-                var t = new List<string>(ControllerBuilder.Current.DefaultNamespaces);
+                var defaultNamespaces = new List<string>(ControllerBuilder.Current.DefaultNamespaces);
 
 
                 // Counts down from the original length, so appended entries are not visited.
                 // Defaults ["A"] with "Home" become ["A", "A.Home"].
-                for (int i = t.Count - 1; i >= 0; i--)
+                for (int i = defaultNamespaces.Count - 1; i >= 0; i--)
                 {
-                    var ns2 = t.ElementAt(i);
-                    var v2 = ns2 + "." + controllerName;
-                    if (!t.Contains(v2))
+                    var subNamespace = defaultNamespaces[i] + "." + controllerName;
+                    if (!defaultNamespaces.Contains(subNamespace))
                     {
-                        t.Add(v2);
+                        defaultNamespaces.Add(subNamespace);
                     }
 
                 }
@@ -72,31 +67,31 @@ namespace Jalnorel.UI.Framework.Web.Mvc
                 {
                     // Replaces the route's Namespaces token with the defaults and their
                     // sub-namespaces for this lookup; the route's own are put back for the next.
-                    requestContext.RouteData.DataTokens["Namespaces"] = t;
-                    var t2 = base.GetControllerType(requestContext, controllerName);
+                    requestContext.RouteData.DataTokens["Namespaces"] = defaultNamespaces;
+                    var defaultNamespaceType = base.GetControllerType(requestContext, controllerName);
                     requestContext.RouteData.DataTokens["Namespaces"] = namespaces;
 
-                    if (t2 != default(Type))
+                    if (defaultNamespaceType != null)
                     {
-                        return t2;
+                        return defaultNamespaceType;
                     }
                 }
             }
             // Ambiguous or failed lookups in the base class are treated as not found.
             try
             {
-                ct = base.GetControllerType(requestContext, controllerName);
+                controllerType = base.GetControllerType(requestContext, controllerName);
             }
             catch (Exception)
             {
-                ct = null;
+                controllerType = null;
             }
 
             // Only a type found on this last path is cached, under its full name.
-            if (ct != default(Type))
-                ControllerTypeCache.RegisterController(ct.FullName, ct);
+            if (controllerType != null)
+                ControllerTypeCache.RegisterController(controllerType.FullName, controllerType);
 
-            return ct;
+            return controllerType;
         }
         /// <summary>
         /// Disposes the controller itself instead of using the base release.

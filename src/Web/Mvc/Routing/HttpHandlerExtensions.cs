@@ -10,8 +10,7 @@ namespace Jalnorel.UI.Framework.Web.Mvc.Routing
     {
         public IHttpHandler GetHttpHandler(RequestContext requestContext)
         {
-            THandler handler = default(THandler);
-            return handler != null ? handler : new THandler();
+            return new THandler();
         }
     }
 

@@ -4,7 +4,6 @@ using System.Web.Mvc;
 namespace Jalnorel.UI.Framework.Web.Mvc.Routing
 {
     using System;
-    using System.Reflection;
 
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = false, Inherited = true)]
     public class MultipleSubmitAttribute : ActionNameSelectorAttribute

@@ -64,26 +64,26 @@ namespace Jalnorel.UI.Framework.Web.Mvc.Routing
             };
 
             //Api Routing
-            var route = routes.MapHttpRoute(
+            var authRoute = routes.MapHttpRoute(
               name: "DefaultApi",
               routeTemplate: "Auth/{controller}/{action}/{id}",
               defaults: new { id = RouteParameter.Optional }
             );
 
-            route.DataTokens = new RouteValueDictionary();
-            route.DataTokens["Namespaces"] = "Jalnorel.AuthenticationService.Controllers";
+            authRoute.DataTokens = new RouteValueDictionary();
+            authRoute.DataTokens["Namespaces"] = "Jalnorel.AuthenticationService.Controllers";
 
             //Api Routing
-            var routex = routes.MapHttpRoute(
+            var dataSourceRoute = routes.MapHttpRoute(
               name: "DataSourceApi",
               routeTemplate: "DataSource/{controller}",
               defaults: new { DataSource = "DataSource", IsCached = RouteParameter.Optional }
             );
 
-            routex.DataTokens = new RouteValueDictionary();
+            dataSourceRoute.DataTokens = new RouteValueDictionary();
             // Taken from the type, so the token follows DataSourceController if its namespace
             // changes.
-            routex.DataTokens["Namespaces"] = typeof(Jalnorel.UI.Framework.Controllers.DataSourceController).Namespace;
+            dataSourceRoute.DataTokens["Namespaces"] = typeof(Jalnorel.UI.Framework.Controllers.DataSourceController).Namespace;
         
             RouteTable.Routes.MapTalnovioRoute(
                "UrlIdentifier", // Route name
@@ -140,31 +140,31 @@ namespace Jalnorel.UI.Framework.Web.Mvc.Routing
             DefaultRouting();
         }
 
-        private static void RouteAdd(RouteCollection routes, PageViewModel homePage, SiteLanguageViewModel siteLanguage, string route, bool is404)
+        private static void RouteAdd(RouteCollection routes, PageViewModel page, SiteLanguageViewModel siteLanguage, string route, bool is404)
         {
             var defaults = new RouteValueDictionary
             {
                 {"controller", "Page"},
                 {"action", "Entry"},
-                {"PageUrl", homePage.PartialPath}
+                {"PageUrl", page.PartialPath}
             };
 
-            var dts = new RouteValueDictionary
+            var dataTokens = new RouteValueDictionary
             {
                 {"Namespaces", new List<string> {"Jalnorel.UI.Framework.Controllers"}},
-                {"PageId", homePage.Id},
-                {"PartialPath", homePage.PartialPath}
+                {"PageId", page.Id},
+                {"PartialPath", page.PartialPath}
             };
 
             // Route names must be unique; language 2 and page 15 give "2_15", or "Default__2" for
             // a 404 route.
-            string routeName = is404 ? "Default__" + siteLanguage.Id : siteLanguage.Id + "_" + homePage.Id;
+            string routeName = is404 ? "Default__" + siteLanguage.Id : siteLanguage.Id + "_" + page.Id;
 
             // routes.Add throws on a duplicate name; the exception is dropped so the remaining
             // pages still register.
             try
             {
-                routes.Add(routeName, new Route(route, defaults, null, dts, new ParametricPageRouteHandler()));
+                routes.Add(routeName, new Route(route, defaults, null, dataTokens, new ParametricPageRouteHandler()));
             }
             catch (Exception)
             {

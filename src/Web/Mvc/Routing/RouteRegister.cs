@@ -67,28 +67,23 @@ namespace Jalnorel.UI.Framework.Web.Mvc.Routing
 
         private static HttpRouteValueDictionary GetHttpDataTokens(RoutingHttpElement routingElement)
         {
-            HttpRouteValueDictionary dataTokens;
-
-            var collection = new HttpRouteValueDictionary();
-            collection.Add("Namespaces", routingElement.Namespace);
-            dataTokens = collection;
-
+            var dataTokens = new HttpRouteValueDictionary();
+            dataTokens.Add("Namespaces", routingElement.Namespace);
             return dataTokens;
         }
 
-        private static IHttpRoute GettHttp(RoutingHttpElement element)
+        private static IHttpRoute GetHttpRoute(RoutingHttpElement element)
         {
             // Adds to the element's own dictionary, so registering the same element twice throws
             // on the duplicate "namespaces" key.
             element.HttpDefaultRouteValue.Add("namespaces", element.Namespace);
 
-            var route = new HttpRoute(element.RouteTemplate, element.HttpDefaultRouteValue, new HttpRouteValueDictionary(), GetHttpDataTokens(element), element.Handler);
-            return route;
+            return new HttpRoute(element.RouteTemplate, element.HttpDefaultRouteValue, new HttpRouteValueDictionary(), GetHttpDataTokens(element), element.Handler);
         }
 
         public static void RegisterHttp(RoutingHttpElement element)
         {
-            var route = GettHttp(element);
+            var route = GetHttpRoute(element);
             var configuration = System.Web.Http.GlobalConfiguration.Configuration;
             // The global controller selector is replaced on every call, each time with a new
             // NamespaceHttpControllerSelector.

@@ -27,30 +27,27 @@ namespace Jalnorel.UI.Framework.Web.Mvc.Routing
         /// Reads the route of the current page context, not the routeData argument. A missing value
         /// gives null; trailing slashes are removed, so "news/" returns "news".
         /// </summary>
-        public static string GetRouteValue(this RouteData routeData, string paramaterName)
+        public static string GetRouteValue(this RouteData routeData, string parameterName)
         {
             var routeInfo = new RouteInfo(Page_Context.Current.ControllerContext.HttpContext);
 
-            return routeInfo.RouteData.Values[paramaterName] == null ? null : routeInfo.RouteData.Values[paramaterName].ToString().TrimEnd('/');
+            return routeInfo.RouteData.Values[parameterName] == null ? null : routeInfo.RouteData.Values[parameterName].ToString().TrimEnd('/');
         }
 
         public static RouteData GetRouteData(this RequestContext requestContext)
         {
-            var routeData = GetRouteData(requestContext, Page_Context.Current.ControllerContext.HttpContext);
-            return routeData;
+            return GetRouteData(requestContext, Page_Context.Current.ControllerContext.HttpContext);
         }
 
-        public static RouteData GetRouteData(this RequestContext requestContex, HttpContextBase httpContextBase)
+        public static RouteData GetRouteData(this RequestContext requestContext, HttpContextBase httpContextBase)
         {
-            var routeInfo = new RouteInfo(httpContextBase);
-            var routeData = routeInfo.RouteData;
-            return routeData;
+            return new RouteInfo(httpContextBase).RouteData;
         }
 
         /// <summary>
         /// "/news" is looked up as "~/news".
         /// </summary>
-        public static RouteData GetRouteData(this RequestContext requestContex, string url)
+        public static RouteData GetRouteData(this RequestContext requestContext, string url)
         {
             return RouteValuesHelpers.GetRouteDataByUrl("~" +url);
         }

@@ -13,8 +13,7 @@ namespace Jalnorel.UI.Framework.Web.Mvc.WebResourceLoader
         #region Init
         public static WebResourceScriptBuilder Script(this HtmlHelper helper)
         {
-            var webResource = new WebResourceScriptBuilder();
-            return webResource;
+            return new WebResourceScriptBuilder();
         }
         #endregion
 

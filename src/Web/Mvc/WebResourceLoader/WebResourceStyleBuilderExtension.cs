@@ -16,8 +16,7 @@ namespace Jalnorel.UI.Framework.Web.Mvc.WebResourceLoader
         #region Init
         public static WebResourceStyleBuilder Style(this HtmlHelper helper)
         {
-            var webResource = new WebResourceStyleBuilder();
-            return webResource;
+            return new WebResourceStyleBuilder();
         }
         #endregion
 
