@@ -10,8 +10,7 @@ namespace Jalnorel.UI.Framework
         /// </summary>
         static JalnorelVersion()
         {
-            var ass = typeof(JalnorelVersion).Assembly;
-            Version = ass.GetName().Version.ToString();
+            Version = typeof(JalnorelVersion).Assembly.GetName().Version.ToString();
         }
         public static string Version { get; private set; }
     }

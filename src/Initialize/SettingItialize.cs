@@ -89,7 +89,7 @@ namespace Jalnorel.UI.Framework.Initialize
             else
             {
                 // With no cache type configured, data is cached in the request context.
-                CacheManager.DataCacheOption = JALNOREL.Common.Cache.CacheType.ContextCache;
+                CacheManager.DataCacheOption = CacheType.ContextCache;
             }
 
             // When no duration is configured, CacheManager keeps its existing duration.

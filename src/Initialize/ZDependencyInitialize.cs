@@ -48,11 +48,11 @@ namespace Jalnorel.UI.Framework.Initialize
            
 
             builder.RegisterType<Page_Context>().As<Page_Context>().InstancePerRequest();
-            IEnumerable<Type[]> typeArrayListList = from x in AppDomain.CurrentDomain.GetAssemblies()
-                                                    select x.GetTypes();
-            foreach (Type[] typeArray in typeArrayListList)
+            IEnumerable<Type[]> typesOfAssemblies = from assembly in AppDomain.CurrentDomain.GetAssemblies()
+                                                    select assembly.GetTypes();
+            foreach (Type[] assemblyTypes in typesOfAssemblies)
             {
-                foreach (Type type in typeArray)
+                foreach (Type type in assemblyTypes)
                 {
                     if (typeof(IDependencyRegistrar).IsAssignableFrom(type)
                      && type.IsClass

@@ -51,11 +51,11 @@ namespace Jalnorel.UI.Framework.Services
             DirectoryResource directory = GetDirectory(relativePath);
             if (directory.Exists())
             {
-                foreach (var sigleDirectory in FileHelper.EnumerateDirectoriesExludeHidden(directory.PhysicalPath))
+                foreach (var singleDirectory in FileHelper.EnumerateDirectoriesExludeHidden(directory.PhysicalPath))
                 {
-                    var directoryEntry = new DirectoryEntry(GetRootDir(), GetRelativePath(relativePath, sigleDirectory.Name))
+                    var directoryEntry = new DirectoryEntry(GetRootDir(), GetRelativePath(relativePath, singleDirectory.Name))
                     {
-                        LastUpdateDate = sigleDirectory.LastWriteTime
+                        LastUpdateDate = singleDirectory.LastWriteTime
                     };
                     // Entries whose names match one already listed are skipped.
                     if (!directoryEntries.Contains(directoryEntry, new DirectoryEntry.DirectoryNameEqualityComparer()))

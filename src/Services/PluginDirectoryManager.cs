@@ -8,7 +8,6 @@ namespace Jalnorel.UI.Framework.Services
     {
         public IEnumerable<DirectoryResource> GetDirectories()
         {
-            var dir = (PluginDirectoryResource)GetRootDir();
             return GetDirectories("");
         }
 

@@ -106,8 +106,8 @@ namespace Jalnorel.UI.Framework.Services
 
         private static PluginInfo Get(string pluginName)
         {
-            var plugindir = new PluginPath(pluginName);
-            if (!plugindir.Exists())
+            var pluginDir = new PluginPath(pluginName);
+            if (!pluginDir.Exists())
             {
                 // A missing plugin folder throws, while a missing info file only returns null.
                 throw new JalnorelException($"Plugin bulunamadı.Plugin adı:{pluginName}");
@@ -117,16 +117,16 @@ namespace Jalnorel.UI.Framework.Services
             {
                 return null;
             }
-            PluginInfo finfo = null;
+            PluginInfo pluginInfo = null;
             try
             {
-                finfo = JsonSerializationHelper.DeserializeFile<PluginInfo>(pluginInfoPath.PhysicalPath);
+                pluginInfo = JsonSerializationHelper.DeserializeFile<PluginInfo>(pluginInfoPath.PhysicalPath);
             }
             catch (Exception)
             {
             }
 
-            return finfo;
+            return pluginInfo;
         }
 
         /// <summary>
@@ -146,10 +146,10 @@ namespace Jalnorel.UI.Framework.Services
 
             // The key is plugin name and page id, for example "Gallery_42". With no current page,
             // the id of a new PageViewModel is used.
-            var cache_Key = $"{pagePlugin.PluginName}_{page.Id}";
+            var cacheKey = $"{pagePlugin.PluginName}_{page.Id}";
             // The cache is consulted only for authenticated requests. Anonymous requests always
             // rebuild the model.
-            var pluginModel = isAuthenticated ? CacheManager.GetInstance().Get<PluginViewModel>(cache_Key) : null;
+            var pluginModel = isAuthenticated ? CacheManager.GetInstance().Get<PluginViewModel>(cacheKey) : null;
             if (pluginModel == null)
             {
                 var values = ServiceHelper<IPageManagerService>.Use(s => s.GetPagePluginProperty(pagePlugin.Id));
@@ -206,8 +206,7 @@ namespace Jalnorel.UI.Framework.Services
 
         private static PluginItemPath GetPluginInfoPath(string pluginName)
         {
-            PluginItemPath pluginInfoPath = new PluginItemPath(pluginName, PluginInfoFileName);
-            return pluginInfoPath;
+            return new PluginItemPath(pluginName, PluginInfoFileName);
         }
 
 

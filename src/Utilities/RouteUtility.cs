@@ -11,18 +11,14 @@ namespace Jalnorel.UI.Framework.Utilities
 
         public static string DomainName(HttpContext httpContext)
         {
-            HttpContextBase httpContextBase = new HttpContextWrapper(httpContext);
-
-            return DomainName(httpContextBase);
+            return DomainName(new HttpContextWrapper(httpContext));
         }
 
         public static string CurrentDomainName
         {
             get
             {
-                HttpContextBase httpContextBase = new HttpContextWrapper(HttpContext.Current);
-
-                return DomainName(httpContextBase);
+                return DomainName(new HttpContextWrapper(HttpContext.Current));
             }
         }
 
