@@ -28,8 +28,8 @@ namespace Jalnorel.UI.Framework.Initialize
 				foreach (var pluginInfo in plugins)
 				{
 					var pluginLocal = pluginInfo;
-					var clss = classes.Where(i => i.Namespace == pluginLocal.Namespace).ToList();
-					var exist = clss.Any(i => i.GetCustomAttributes(typeof(AdminControllerAttribute), false).Length > 0);
+					var pluginClasses = classes.Where(i => i.Namespace == pluginLocal.Namespace).ToList();
+					var exist = pluginClasses.Any(i => i.GetCustomAttributes(typeof(AdminControllerAttribute), false).Length > 0);
 					// A plugin's menu is added only when one of its controllers, matched by
 					// namespace, carries AdminControllerAttribute.
 					if (exist && pluginInfo.Menu != null)

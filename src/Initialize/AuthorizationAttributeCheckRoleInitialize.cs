@@ -39,7 +39,7 @@ namespace Jalnorel.UI.Framework.Initialize
 					{
 						// The controller's AuthorizationAttribute role name is used as both title
 						// and slug.
-						var role = type.GetAttributeValue((AuthorizationAttribute dna) => dna.Role);
+						var role = type.GetAttributeValue((AuthorizationAttribute attribute) => attribute.Role);
 
 						var roleRepository = DependencyResolver.Current.GetService<IRoleRepository>();
 						var roleObj = roleRepository.SelectRole(role);

@@ -6,6 +6,7 @@ using System.Web.Compilation;
 using JALNOREL.Common.Extension;
 using JALNOREL.Common.Helper;
 using JALNOREL.Common.Plugins;
+using Jalnorel.UI.Framework.Services;
 
 namespace Jalnorel.UI.Framework.Initialize
 {
@@ -26,7 +27,7 @@ namespace Jalnorel.UI.Framework.Initialize
 
         public static void InitializePlugins()
         {
-            var globalPlugins = new PluginPath("bin");
+            var globalPlugins = new PluginPath(PluginService.PluginBinFolderName);
 
             var baseDir = new DirectoryInfo(PluginPath.BaseDirectory);
             var globalPluginsDir = new DirectoryInfo(globalPlugins.PhysicalPath);

@@ -37,10 +37,10 @@ namespace Jalnorel.UI.Framework.Initialize
 
             var userRepository = DependencyResolver.Current.GetService<IUserRepository>();
 
-            var userModelList = userRepository.SelectUserByUserName(anonymousUsername);
+            var guestUser = userRepository.SelectUserByUserName(anonymousUsername);
 
             // The guest account is created only when the username lookup returns null.
-            if (userModelList == null)
+            if (guestUser == null)
             {
                 var adminRoleModel = ServiceHelper<IRoleManagerService>.Use(s => s.GetRoleBySlug("admin"));
 
@@ -71,10 +71,10 @@ namespace Jalnorel.UI.Framework.Initialize
                 };
                 // The inserted user replaces the null lookup result, so the guest id read below
                 // always comes from an existing or newly created record.
-                userModelList = userRepository.InsertUser(model);
+                guestUser = userRepository.InsertUser(model);
             }
 
-            SettingContext.Current.GuestUserId = userModelList.Id;
+            SettingContext.Current.GuestUserId = guestUser.Id;
             //Cache Setting
             if (SettingContext.Current.Cache.CacheType != null)
             {

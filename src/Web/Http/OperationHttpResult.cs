@@ -39,7 +39,7 @@ namespace Jalnorel.UI.Framework.Web.Http
 					// Each value of a key becomes its own pair: a key "a" holding "1" and "2"
 					// gives (a,1) and (a,2).
 					var data = entity.AllKeys.SelectMany(entity.GetValues, (k, v) => new { key = k, value = v });
-					var res = from x in data
+					var pairs = from x in data
 							  select new JALNOREL.Common.KeyValue
 							  {
 								  Key = x.key.ToString(System.Globalization.CultureInfo.InvariantCulture),
@@ -47,7 +47,7 @@ namespace Jalnorel.UI.Framework.Web.Http
 							  };
 					// This replaces Entity on the result object itself, so a second execution
 					// would find the pair sequence instead of a NameValueCollection.
-					_result.Entity = res;
+					_result.Entity = pairs;
 				}
 				// Success maps to 200, and every other result type to 400.
 				var response = new HttpResponseMessage(_result.ResultType == ResultType.Success ? HttpStatusCode.OK : HttpStatusCode.BadRequest);
