@@ -9,7 +9,7 @@ using Jalnorel.UI.Framework.Web.Mvc.Routing;
 namespace SamplePlugin.Controllers
 {
     /// <summary>
-    /// The example's sample plugin: one action for each job the example shows.
+    /// The example's sample plugin: one action for each use of the framework that the example shows.
     /// </summary>
     public class HelloController : Controller
     {
